@@ -20,8 +20,8 @@ public class CreatureSpawnManager : MonoBehaviour
 		// CreatureProb is a 0..1 chance: 0.3 lets rolls 1..30 of 1..100 pass, i.e. 30 %.
 		if( !MapManager.Instance.CreatureGO.activeSelf
 			&& Random.Range(1,101) <= (MapManager.Instance.CreatureProb*100f) 
-			&& MapManager.Instance.forceObjective == MapManager.GenerationObjectiveType.Free
-			&& MapManager.Instance.CreatureStatus != MapManager.CreatureMode.Inactive)
+			&& MapManager.Instance.forceObjective == MapManager.ForceObjectivePhase.Stopped
+			&& MapManager.Instance.CreatureStatus != MapManager.CreatureMode.Hidden)
 		{
 			if(creatureAlertAgressiveAnchores.Count > 0 || creatureAggressiveAnchores.Count > 0)
 			{
@@ -208,9 +208,9 @@ public class CreatureSpawnManager : MonoBehaviour
 	{
 		if(MapManager.Instance.CreatureGO.activeSelf
 		|| Random.Range(1,101) > (MapManager.Instance.CreatureProb*25f)
-		|| MapManager.Instance.CreatureStatus == MapManager.CreatureMode.Inactive
+		|| MapManager.Instance.CreatureStatus == MapManager.CreatureMode.Hidden
 		|| transform.parent.gameObject.name == "3wayBarred" 
-		|| MapManager.Instance.forceObjective != MapManager.GenerationObjectiveType.Free)
+		|| MapManager.Instance.forceObjective != MapManager.ForceObjectivePhase.Stopped)
 		{
 			return;
 		}

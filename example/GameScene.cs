@@ -1,0 +1,139 @@
+// Scene 2, "game": the managers, the player and creature, and the map's blocks, as the scene and its prefabs hold them.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public const int TerrainLayer = 8;
+
+	static void Game()
+	{
+		Debugging();
+		var events = Obj("EventManager").AddComponent<EventManager>();
+		Obj("DetailManager").AddComponent<DetailManager>();
+		Audio();
+		var ui = Obj("GUI");
+		ui.AddComponent<BlindFold>();
+		var blindFold = ui.GetComponent<BlindFold>();
+		blindFold.blindFoldTexture = Tex("blindfold");
+		blindFold.brightnessTexture = Tex("brightness");
+		blindFold.brightnessMaterial = new Material("brightness");
+		ui.AddComponent<AFKTimer>().BackgroundImage = Tex("pauseBackground");
+		ui.AddComponent<GameOptions>();
+		ui.AddComponent<GameGUI>();
+
+		var creature = Obj("Creature", null, Vector3.zero, "Creature");
+		creature.SetActive(false);
+		creature.AddComponent<AudioSource>().playOnAwake = false;
+		creature.AddComponent<AStarAgent>().layerMask = 1 << TerrainLayer;
+		creature.AddComponent<AIMecanim>();
+		creature.AddComponent<CreatureSound>().ScreamSounds = Sounds("scream", 2, 1.5f);
+		creature.GetComponent<CreatureSound>().ScreamDelay = Range<TimeRandom>(10f, 20f);
+
+		var keyGui = Obj("ScreenKeyGUI");
+		keyGui.SetActive(false);
+		keyGui.AddComponent<KeyGUI>();
+
+		var map = Obj("MapManager").AddComponent<MapManager>();
+		map.CreatureGO = creature;
+		map.ScreenKeyGUI = keyGui;
+		using (Engine.Prefabs())
+		{
+			map.PlayerGameObject = Player();
+			map.normalBlocks = new List<GameObject> { Block("entrance") };
+			map.tunnelBlocks = new List<GameObject>();
+		}
+	}
+
+	static void Audio()
+	{
+		var audio = Obj("AudioManager", null, Vector3.zero, "Audio");
+		audio.AddComponent<DDOL>();
+		audio.AddComponent<AudioSource>().playOnAwake = false;
+		var manager = audio.AddComponent<AudioManager>();
+		Obj("AmbientInternal", audio.transform);
+		var external = Obj("AmbientExternal", audio.transform);
+		Obj("BaseSounds", external.transform);
+		foreach (var source in new[] { "EnvironmentSound", "CreatureSound", "ExplosionSound" })
+			Obj(source, external.transform).AddComponent<AudioSource>().playOnAwake = false;
+		manager.InsanityLevel1 = Sound("insanity1", 30f);
+		manager.InsanityLevel2 = Sound("insanity2", 30f);
+		manager.InsanityLevel3 = Sound("insanity3", 30f);
+		manager.InsanityLevel4 = Sound("insanity4", 30f);
+		manager.Insanity1MaxVolume = 1f;
+		manager.Insanity2MaxVolume = 0.8f;
+		manager.Insanity3MaxVolume = 0.6f;
+		manager.Insanity4MaxVolume = 0.4f;
+		manager.InsanityFadeTime = 3f;
+		manager.BaseSounds = new List<AudioClip> { Clip("base1", 20f), Clip("base2", 25f) };
+		manager.BaseFadeTime = 3f;
+		manager.BaseVolumeRandom = Range<VolumeRandom>(0.3f, 0.6f);
+		manager.BasePitchRandom = Range<PitchRandom>(0.9f, 1.1f);
+		manager.DirtTunnelSounds = Sounds("dirtTunnel", 2, 15f);
+		manager.GeneratorRoomSounds = Sounds("generator", 1, 15f);
+		manager.EnvSounds = Sounds("environment", 3);
+		manager.EnvRandomTime = Range<TimeRandom>(10f, 30f);
+		manager.ExplosionSounds = Sounds("explosion", 2, 3f);
+		manager.EarsRinging = Sound("earsRinging", 6f);
+		manager.ChaseSFX = Sound("chaseSting", 1.5f);
+		manager.airBlast = Clip("airBlast");
+		manager.waterPipe = Clip("waterPipe");
+		manager.neckBreak = Clip("neckBreak", 1f);
+		manager.fallDownSound = Clip("fallDown", 1f);
+		manager.glowstickCrack = Clip("glowstickCrack", 0.5f);
+		manager.paperGrab = Clip("paperGrab", 0.5f);
+		manager.glowstickGrab = Clip("glowstickGrab", 0.5f);
+		manager.keysGrab = Clip("keysGrab", 0.5f);
+	}
+
+	// The player prefab: body, spawner, camera, breath and the glowstick's lights.
+	static GameObject Player()
+	{
+		var player = Obj("Player", null, Vector3.zero, "Player");
+		player.layer = 9;
+		var body = player.AddComponent<CapsuleCollider>();
+		body.height = 1.8f;
+		body.radius = 0.4f;
+		player.AddComponent<AudioSource>().playOnAwake = false;
+		player.AddComponent<PlayerController>();
+		player.AddComponent<AStarAgent>().layerMask = 1 << TerrainLayer;
+		Obj("Spawner", player.transform, Vector3.zero, "Spawner").AddComponent<SphereCollider>().radius = 0.3f;
+
+		var cam = Obj("Main Camera", player.transform, new Vector3(0f, 0.7f, 0f), "MainCamera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioSource>().playOnAwake = false;
+		cam.AddComponent<SanityManager>().vignetteTexture = Tex("vignette");
+		cam.AddComponent<CameraShake>();
+
+		var breath = Obj("Breath", player.transform);
+		breath.AddComponent<AudioSource>().playOnAwake = false;
+		var breaths = breath.AddComponent<BreathManager>();
+		breaths.NormalBreaths = Sounds("breathNormal", 2, 3f);
+		breaths.ScaredBreaths = Sounds("breathScared", 2, 2f);
+		breaths.ExhaustedBreaths = Sounds("breathExhausted", 1, 3f);
+		breaths.FrightenBreaths = Sounds("breathFrighten", 1, 2f);
+		breaths.ChaseBreaths = Sounds("breathChase", 1, 2f);
+		breaths.ReliefBreaths = Sounds("breathRelief", 1, 3f);
+		breaths.NormalRepeatDelay = Range<TimeRandom>(2f, 5f);
+		breaths.ScaredRepeatDelay = Range<TimeRandom>(1f, 2f);
+
+		var glowstick = Obj("Glowstick", player.transform, new Vector3(0.3f, 0.5f, 0.3f));
+		var timer = glowstick.AddComponent<GlowstickTimer>();
+		timer.light1 = Obj("GlowLight1", glowstick.transform).AddComponent<Light>();
+		timer.light2 = Obj("GlowLight2", glowstick.transform).AddComponent<Light>();
+		timer.light1.intensity = 1.5f;
+		timer.light2.intensity = 1.5f;
+		return player;
+	}
+
+	// One block of the map.
+	static GameObject Block(string name)
+	{
+		var block = Obj(name, null, Vector3.zero, "MapBlock");
+		var trigger = Obj("Trigger", block.transform);
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		trigger.AddComponent<TriggerManager>().blockAnchores = new List<BlockAnchor>();
+		if (name == "entrance") Obj("TutorialKeys", block.transform).SetActive(false);
+		return block;
+	}
+}

@@ -1,0 +1,350 @@
+// Stand-in for Unity: colliders (box, sphere, capsule), RaycastHit, and Physics (raycasts, overlap tests, trigger messages).
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+
+		// The collider's shape in world space; false when it has none.
+		internal virtual bool GetShape(out Shape shape) { shape = default; return false; }
+
+		// Largest absolute component of the object's lossy scale (how Unity scales spheres).
+		internal static float MaxAbs(Vector3 v) => Math.Max(Math.Abs(v.x), Math.Max(Math.Abs(v.y), Math.Abs(v.z)));
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+
+		internal override bool GetShape(out Shape s)
+		{
+			Transform t = transform;
+			Quaternion q = t.rotation;
+			Vector3 ls = t.lossyScale;
+			s = Shape.Box(t.TransformPoint(center), q * Vector3.right, q * Vector3.up, q * Vector3.forward,
+				new Vector3(Math.Abs(size.x * ls.x), Math.Abs(size.y * ls.y), Math.Abs(size.z * ls.z)) * 0.5f);
+			return true;
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+
+		internal override bool GetShape(out Shape s)
+		{
+			Vector3 c = transform.TransformPoint(center);
+			s = Shape.Capsule(c, c, Math.Abs(radius) * MaxAbs(transform.lossyScale));
+			return true;
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		public float height = 2f;
+		public int direction = 1; // 0 = x, 1 = y, 2 = z (local axis)
+
+		internal override bool GetShape(out Shape s)
+		{
+			Transform t = transform;
+			Vector3 ls = t.lossyScale;
+			int d = Math.Clamp(direction, 0, 2);
+			Vector3 axis = new Vector3(d == 0 ? 1 : 0, d == 1 ? 1 : 0, d == 2 ? 1 : 0);
+			float along = Math.Abs(ls[d]);
+			float across = Math.Max(Math.Abs(ls[(d + 1) % 3]), Math.Abs(ls[(d + 2) % 3]));
+			float r = Math.Abs(radius) * across;
+			float half = Math.Max(0f, Math.Abs(height) * along * 0.5f - r);
+			Vector3 c = t.TransformPoint(center), w = t.rotation * axis;
+			s = Shape.Capsule(c - w * half, c + w * half, r);
+			return true;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform => collider != null ? collider.transform : null;
+	}
+
+	// A collider's world-space shape: an oriented box, or a segment swept by a radius (sphere when the ends meet).
+	internal struct Shape
+	{
+		public bool box;
+		public Vector3 c, ax, ay, az, h; // box: center, unit axes, half extents
+		public Vector3 a, b; public float r; // capsule: segment ends and radius
+		public Vector3 min, max; // world-space bounds
+
+		public static Shape Box(Vector3 c, Vector3 ax, Vector3 ay, Vector3 az, Vector3 h)
+		{
+			Vector3 e = Abs(ax) * h.x + Abs(ay) * h.y + Abs(az) * h.z;
+			return new Shape { box = true, c = c, ax = ax, ay = ay, az = az, h = h, min = c - e, max = c + e };
+		}
+
+		public static Shape Capsule(Vector3 a, Vector3 b, float r)
+		{
+			Vector3 e = new Vector3(r, r, r);
+			return new Shape { a = a, b = b, r = r, c = (a + b) * 0.5f, min = Vector3.Min(a, b) - e, max = Vector3.Max(a, b) + e };
+		}
+
+		static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+
+		public bool BoundsTouch(Shape o) =>
+			min.x <= o.max.x && o.min.x <= max.x && min.y <= o.max.y && o.min.y <= max.y && min.z <= o.max.z && o.min.z <= max.z;
+
+		// Box-local coordinates of a world point.
+		Vector3 Local(Vector3 p) { Vector3 d = p - c; return new Vector3(Vector3.Dot(d, ax), Vector3.Dot(d, ay), Vector3.Dot(d, az)); }
+
+		// Distance from a point to the shape (0 inside).
+		public float Distance(Vector3 p)
+		{
+			if (!box) return Math.Max(0f, Vector3.Distance(p, ClosestOnSegment(a, b, p)) - r);
+			Vector3 l = Local(p);
+			float dx = Math.Max(Math.Abs(l.x) - h.x, 0f), dy = Math.Max(Math.Abs(l.y) - h.y, 0f), dz = Math.Max(Math.Abs(l.z) - h.z, 0f);
+			return (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
+		}
+
+		public bool Contains(Vector3 p)
+		{
+			if (!box) return (p - ClosestOnSegment(a, b, p)).sqrMagnitude < r * r;
+			Vector3 l = Local(p);
+			return Math.Abs(l.x) < h.x && Math.Abs(l.y) < h.y && Math.Abs(l.z) < h.z;
+		}
+
+		public static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
+		{
+			Vector3 ab = b - a;
+			float len2 = ab.sqrMagnitude;
+			if (len2 < 1e-12f) return a;
+			return a + ab * Math.Clamp(Vector3.Dot(p - a, ab) / len2, 0f, 1f);
+		}
+
+		// Smallest distance from the segment a-b to the shape: the distance is convex along the
+		// segment, so a ternary search finds its minimum.
+		public float SegmentDistance(Vector3 sa, Vector3 sb)
+		{
+			if ((sb - sa).sqrMagnitude < 1e-12f) return Distance(sa);
+			float lo = 0f, hi = 1f;
+			for (int i = 0; i < 50 && hi - lo > 1e-6f; i++)
+			{
+				float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
+				if (Distance(sa + (sb - sa) * m1) <= Distance(sa + (sb - sa) * m2)) hi = m2; else lo = m1;
+			}
+			return Math.Min(Distance(sa + (sb - sa) * ((lo + hi) * 0.5f)), Math.Min(Distance(sa), Distance(sb)));
+		}
+
+		public bool Overlaps(Shape o)
+		{
+			if (!BoundsTouch(o)) return false;
+			if (!o.box) return (box ? SegmentDistance(o.a, o.b) : Capsule(a, b, 0f).SegmentDistance(o.a, o.b) - r) <= o.r;
+			if (!box) return o.Overlaps(this);
+			return BoxesOverlap(this, o);
+		}
+
+		// Separating axis test of two oriented boxes.
+		static bool BoxesOverlap(Shape p, Shape q)
+		{
+			Vector3[] pa = { p.ax, p.ay, p.az }, qa = { q.ax, q.ay, q.az };
+			Vector3 d = q.c - p.c;
+			var axes = new List<Vector3>(15);
+			axes.AddRange(pa); axes.AddRange(qa);
+			foreach (Vector3 u in pa) foreach (Vector3 v in qa)
+				{
+					Vector3 x = Vector3.Cross(u, v);
+					if (x.sqrMagnitude > 1e-8f) axes.Add(x.normalized);
+				}
+			foreach (Vector3 l in axes)
+			{
+				float rp = p.h.x * Math.Abs(Vector3.Dot(p.ax, l)) + p.h.y * Math.Abs(Vector3.Dot(p.ay, l)) + p.h.z * Math.Abs(Vector3.Dot(p.az, l));
+				float rq = q.h.x * Math.Abs(Vector3.Dot(q.ax, l)) + q.h.y * Math.Abs(Vector3.Dot(q.ay, l)) + q.h.z * Math.Abs(Vector3.Dot(q.az, l));
+				if (Math.Abs(Vector3.Dot(d, l)) > rp + rq + 1e-6f) return false;
+			}
+			return true;
+		}
+
+		// Where a ray (unit direction) starting outside the shape first meets it.
+		public bool Raycast(Vector3 o, Vector3 v, out float dist, out Vector3 normal)
+		{
+			dist = float.PositiveInfinity; normal = Vector3.zero;
+			if (Contains(o)) return false;
+			if (box)
+			{
+				Vector3 lo = Local(o), lv = new Vector3(Vector3.Dot(v, ax), Vector3.Dot(v, ay), Vector3.Dot(v, az));
+				Vector3[] axis = { ax, ay, az };
+				float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+				for (int i = 0; i < 3; i++)
+				{
+					if (Math.Abs(lv[i]) < 1e-9f) { if (Math.Abs(lo[i]) > h[i]) return false; continue; }
+					float t1 = (-h[i] - lo[i]) / lv[i], t2 = (h[i] - lo[i]) / lv[i];
+					if (t1 > t2) { float tt = t1; t1 = t2; t2 = tt; }
+					if (t1 > tmin) { tmin = t1; normal = axis[i] * (lv[i] > 0 ? -1f : 1f); }
+					tmax = Math.Min(tmax, t2);
+				}
+				if (tmin > tmax || tmin < 0f) return false;
+				dist = tmin;
+				return true;
+			}
+			// Capsule: the two end spheres and the side of the cylinder between them.
+			Vector3 best = Vector3.zero;
+			foreach (Vector3 e in new[] { a, b })
+			{
+				Vector3 w = o - e;
+				float bb = Vector3.Dot(w, v), cc = w.sqrMagnitude - r * r, disc = bb * bb - cc;
+				if (disc < 0f) continue;
+				float t = -bb - (float)Math.Sqrt(disc);
+				if (t >= 0f && t < dist) { dist = t; best = e; }
+			}
+			Vector3 ab = b - a;
+			float len = ab.magnitude;
+			if (len > 1e-6f)
+			{
+				Vector3 u = ab / len, w = o - a;
+				Vector3 vp = v - u * Vector3.Dot(v, u), wp = w - u * Vector3.Dot(w, u);
+				float A = vp.sqrMagnitude, B = 2f * Vector3.Dot(wp, vp), C = wp.sqrMagnitude - r * r, disc = B * B - 4f * A * C;
+				if (A > 1e-12f && disc >= 0f)
+				{
+					float t = (-B - (float)Math.Sqrt(disc)) / (2f * A);
+					float s = Vector3.Dot(w + v * t, u);
+					if (t >= 0f && s >= 0f && s <= len && t < dist) { dist = t; best = a + u * s; }
+				}
+			}
+			if (float.IsPositiveInfinity(dist)) return false;
+			normal = (o + v * dist - best).normalized;
+			return true;
+		}
+	}
+
+	public static class Physics
+	{
+		public const int IgnoreRaycastLayer = 1 << 2;
+		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+		public const int AllLayers = ~0;
+
+		// Colliders that count: enabled, on live objects active in hierarchy, with their shapes.
+		static List<KeyValuePair<Collider, Shape>> Active(int layerMask)
+		{
+			var list = new List<KeyValuePair<Collider, Shape>>();
+			foreach (Collider c in Engine.Live<Collider>())
+				if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.GetShape(out Shape s))
+					list.Add(new KeyValuePair<Collider, Shape>(c, s));
+			return list;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = default;
+			if (direction.sqrMagnitude < 1e-12f) return false;
+			Vector3 v = direction.normalized;
+			bool found = false;
+			foreach (var pair in Active(layerMask))
+			{
+				if (!pair.Value.Raycast(origin, v, out float d, out Vector3 n) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+				hitInfo = new RaycastHit { point = origin + v * d, normal = n, distance = d, collider = pair.Key };
+				found = true;
+			}
+			return found;
+		}
+
+		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(ray.origin, ray.direction, out RaycastHit hit, maxDistance, layerMask);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+		}
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+		{
+			Shape sphere = Shape.Capsule(position, position, radius);
+			var found = new List<Collider>();
+			foreach (var pair in Active(layerMask))
+				if (pair.Value.Overlaps(sphere)) found.Add(pair.Key);
+			return found.ToArray();
+		}
+
+		// Trigger pairs touching at the last UpdateTriggers, in the order they were found.
+		static List<Pair> touching = new List<Pair>();
+
+		readonly struct Pair : IEquatable<Pair>
+		{
+			public readonly Collider a, b;
+			public Pair(Collider a, Collider b) { this.a = a; this.b = b; }
+			public bool Equals(Pair o) => (ReferenceEquals(a, o.a) && ReferenceEquals(b, o.b)) || (ReferenceEquals(a, o.b) && ReferenceEquals(b, o.a));
+			public override bool Equals(object o) => o is Pair p && Equals(p);
+			public override int GetHashCode() => RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b);
+		}
+
+		// Colliders of one object, or of an object and one of its descendants, never pair.
+		static bool SameBody(Collider x, Collider y)
+		{
+			Transform tx = x.transform, ty = y.transform;
+			return ty.IsChildOf(tx) || tx.IsChildOf(ty);
+		}
+
+		// Called by the engine once a frame: sends OnTriggerExit for pairs that stopped touching (to
+		// the sides still live), then OnTriggerEnter for pairs that started.
+		internal static void UpdateTriggers()
+		{
+			var all = Active(AllLayers);
+			var order = new int[all.Count];
+			for (int i = 0; i < order.Length; i++) order[i] = i;
+			Array.Sort(order, (i, j) => all[i].Value.min.x.CompareTo(all[j].Value.min.x));
+
+			var found = new List<(int, int)>();
+			for (int oi = 0; oi < order.Length; oi++)
+			{
+				int i = order[oi];
+				Shape si = all[i].Value;
+				for (int oj = oi + 1; oj < order.Length && all[order[oj]].Value.min.x <= si.max.x; oj++)
+				{
+					int j = order[oj];
+					Collider ci = all[i].Key, cj = all[j].Key;
+					if ((ci.isTrigger || cj.isTrigger) && !SameBody(ci, cj) && si.Overlaps(all[j].Value))
+						found.Add((Math.Min(i, j), Math.Max(i, j)));
+				}
+			}
+			found.Sort();
+
+			var now = new List<Pair>(found.Count);
+			foreach (var (i, j) in found) now.Add(new Pair(all[i].Key, all[j].Key));
+			var nowSet = new HashSet<Pair>(now);
+			var prevSet = new HashSet<Pair>(touching);
+			var live = new HashSet<Collider>(ReferenceEqualityComparer.Instance);
+			foreach (var pair in all) live.Add(pair.Key);
+			List<Pair> before = touching;
+			touching = now;
+
+			foreach (Pair p in before)
+			{
+				if (nowSet.Contains(p)) continue;
+				bool la = live.Contains(p.a) && !p.a.destroyed, lb = live.Contains(p.b) && !p.b.destroyed;
+				if (la) Engine.Send(p.a.gameObject, "OnTriggerExit", p.b);
+				if (lb) Engine.Send(p.b.gameObject, "OnTriggerExit", p.a);
+			}
+			foreach (Pair p in now)
+			{
+				if (prevSet.Contains(p)) continue;
+				Engine.Send(p.a.gameObject, "OnTriggerEnter", p.b);
+				Engine.Send(p.b.gameObject, "OnTriggerEnter", p.a);
+			}
+		}
+	}
+}
