@@ -43,7 +43,24 @@ public static partial class Scenes
 			map.normalBlocks = new List<GameObject> { Block("entrance") };
 			map.tunnelBlocks = new List<GameObject>();
 		}
+		CreatureScene(map);
+		EventScene(map);
+		ObjectiveScene(map);
+		SoundScene(map);
+		TouchScene(map);
 	}
+
+	// What each part of the game adds to the scene and to each block (each in its own file).
+	static partial void CreatureScene(MapManager map);
+	static partial void EventScene(MapManager map);
+	static partial void ObjectiveScene(MapManager map);
+	static partial void SoundScene(MapManager map);
+	static partial void TouchScene(MapManager map);
+	static partial void CreatureParts(GameObject block, string name);
+	static partial void EventParts(GameObject block, string name);
+	static partial void ObjectiveParts(GameObject block, string name);
+	static partial void SoundParts(GameObject block, string name);
+	static partial void TouchParts(GameObject block, string name);
 
 	static void Audio()
 	{
@@ -134,6 +151,11 @@ public static partial class Scenes
 		trigger.AddComponent<BoxCollider>().isTrigger = true;
 		trigger.AddComponent<TriggerManager>().blockAnchores = new List<BlockAnchor>();
 		if (name == "entrance") Obj("TutorialKeys", block.transform).SetActive(false);
+		CreatureParts(block, name);
+		EventParts(block, name);
+		ObjectiveParts(block, name);
+		SoundParts(block, name);
+		TouchParts(block, name);
 		return block;
 	}
 }
