@@ -35,13 +35,19 @@ public static partial class Scenes
 		keyGui.AddComponent<KeyGUI>();
 
 		var map = Obj("MapManager").AddComponent<MapManager>();
+		map.playerSpawnPosition = new Vector3(0f, 1f, -1f);
 		map.CreatureGO = creature;
 		map.ScreenKeyGUI = keyGui;
 		using (Engine.Prefabs())
 		{
 			map.PlayerGameObject = Player();
-			map.normalBlocks = new List<GameObject> { Block("entrance") };
-			map.tunnelBlocks = new List<GameObject>();
+			map.PathBlock = Terrain("PathBlock", null, Vector3.zero, new Vector3(1f, 3f, 1f));
+			map.ErrorWall = Terrain("ErrorWall", null, Vector3.zero, new Vector3(2f, 3f, 0.2f));
+			map.ErrorWall.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+			map.normalBlocks = new List<GameObject>();
+			foreach (var name in Openings.Keys) if (name != "tunnelCorner") map.normalBlocks.Add(Block(name));
+			var straightTunnel = map.normalBlocks.Find(b => b.name == "straightTunnel");
+			map.tunnelBlocks = new List<GameObject> { straightTunnel, Block("tunnelCorner") };
 		}
 		CreatureScene(map);
 		EventScene(map);
@@ -143,13 +149,81 @@ public static partial class Scenes
 		return player;
 	}
 
-	// One block of the map.
+	// The map's blocks: each opening's side and anchor type, in the Anchor enum's order.
+	const BlockAnchorType N = BlockAnchorType.Normal, T = BlockAnchorType.Tunnel;
+	static readonly Dictionary<string, KeyValuePair<Anchor, BlockAnchorType>[]> Openings = new Dictionary<string, KeyValuePair<Anchor, BlockAnchorType>[]>
+	{
+		{ "entrance", Open(Anchor.FRONT, N) },
+		{ "straight", Open(Anchor.FRONT, N, Anchor.BACK, N) },
+		{ "corner", Open(Anchor.BACK, N, Anchor.RIGHT, N) },
+		{ "prisonCell01", Open(Anchor.FRONT, N, Anchor.BACK, N) },
+		{ "3wayBarred", Open(Anchor.FRONT, N, Anchor.BACK, N, Anchor.LEFT, N, Anchor.RIGHT, N) },
+		{ "deadEnd", Open(Anchor.BACK, N) },
+		{ "exitRoom", Open(Anchor.BACK, N) },
+		{ "generatorRoom", Open(Anchor.FRONT, N, Anchor.BACK, N) },
+		{ "waterPumpRoom", Open(Anchor.BACK, N, Anchor.LEFT, N) },
+		{ "straightTunnel", Open(Anchor.FRONT, T, Anchor.BACK, N) },
+		{ "tunnelCorner", Open(Anchor.BACK, T, Anchor.RIGHT, T) },
+	};
+	static KeyValuePair<Anchor, BlockAnchorType>[] Open(params object[] sides)
+	{
+		var list = new KeyValuePair<Anchor, BlockAnchorType>[sides.Length / 2];
+		for (int i = 0; i < list.Length; i++) list[i] = new KeyValuePair<Anchor, BlockAnchorType>((Anchor)sides[2 * i], (BlockAnchorType)sides[2 * i + 1]);
+		return list;
+	}
+	static readonly Vector3[] Outward = { Vector3.forward, Vector3.back, Vector3.left, Vector3.right };
+	const float Half = 3f;
+
+	// A terrain collider (tag Terrain, terrain layer) with its box at a local position.
+	public static GameObject Terrain(string name, Transform parent, Vector3 position, Vector3 size)
+	{
+		var wall = Obj(name, parent, position, "Terrain");
+		wall.layer = TerrainLayer;
+		wall.AddComponent<BoxCollider>().size = size;
+		return wall;
+	}
+
+	// One block of the map: its trigger and anchors (not in deadEnd and exitRoom, which have no trigger), waypoints and walls.
 	static GameObject Block(string name)
 	{
+		var openings = Openings[name];
 		var block = Obj(name, null, Vector3.zero, "MapBlock");
-		var trigger = Obj("Trigger", block.transform);
-		trigger.AddComponent<BoxCollider>().isTrigger = true;
-		trigger.AddComponent<TriggerManager>().blockAnchores = new List<BlockAnchor>();
+		var anchors = Obj("anchores", block.transform).transform;
+		var blockAnchors = new List<BlockAnchor>();
+		Obj("Waypoint", block.transform, new Vector3(0f, 1f, 0f), "Waypoint");
+		for (int side = 0; side < 4; side++)
+		{
+			Vector3 outward = Outward[side], along = new Vector3(Mathf.Abs(outward.z), 0f, Mathf.Abs(outward.x));
+			Vector3 size = along * 2f + new Vector3(0.2f, 3f, 0.2f) - new Vector3(0.2f * along.x, 0f, 0.2f * along.z);
+			int at = System.Array.FindIndex(openings, o => (int)o.Key == side);
+			if (at < 0)
+			{
+				// A closed side: two half walls meeting in the middle.
+				size = size + along;
+				Terrain("Wall", block.transform, outward * Half + Vector3.up * 1.5f - along * 1.5f, size);
+				Terrain("Wall", block.transform, outward * Half + Vector3.up * 1.5f + along * 1.5f, size);
+				continue;
+			}
+			// An open side: walls beside a 2-unit opening, its anchor facing outward, a waypoint 2 units in.
+			Terrain("Wall", block.transform, outward * Half + Vector3.up * 1.5f - along * 2f, size);
+			Terrain("Wall", block.transform, outward * Half + Vector3.up * 1.5f + along * 2f, size);
+			var anchor = Obj("anchor" + char.ToUpper(((Anchor)side).ToString()[0]) + ((Anchor)side).ToString().Substring(1).ToLower(), anchors, outward * Half + Vector3.up);
+			anchor.transform.localRotation = Quaternion.LookRotation(outward);
+			blockAnchors.Add(new BlockAnchor { transform = anchor.transform, type = openings[at].Value });
+			Obj("Waypoint", block.transform, outward * (Half - 2f) + Vector3.up, "Waypoint");
+		}
+		if (name == "3wayBarred") Terrain("Bars", block.transform, new Vector3(0f, 1.5f, -Half), new Vector3(2f, 3f, 0.2f));
+		if (name != "deadEnd" && name != "exitRoom")
+		{
+			var trigger = Obj("Trigger", block.transform, new Vector3(0f, 1.5f, 0f));
+			var box = trigger.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f * Half - 0.4f, 3f, 2f * Half - 0.4f);
+			trigger.AddComponent<TriggerManager>().blockAnchores = blockAnchors;
+			var spawns = trigger.AddComponent<CreatureSpawnManager>();
+			spawns.creatureAggressiveAnchores = new List<Transform>();
+			spawns.creatureAlertAgressiveAnchores = new List<Transform>();
+		}
 		if (name == "entrance") Obj("TutorialKeys", block.transform).SetActive(false);
 		CreatureParts(block, name);
 		EventParts(block, name);
