@@ -32,7 +32,7 @@ public class CreatureTests
 	}
 
 	[Fact]
-	public void ABlockSpawningWhileTheCreatureIsAwayPlacesItAtOneOfItsAnchorsFacingAlongItsPath()
+	public void ABlockSpawningWhileTheCreatureIsAwayPlacesItAtOneOfItsAnchors()
 	{
 		SpawnInNextBlocks();
 		Assert.True(Creature.activeSelf);
@@ -176,7 +176,6 @@ public class CreatureTests
 		TestGame.Do("wait 20");
 		SanityManager.Instance.CharacterSanityLevel = SanityManager.SanityLevel.Scared;
 		SpawnManager(null, null);
-		System.IO.File.WriteAllLines("/tmp/i4bars.txt", TestGame.Log);
 		Assert.Equal(2, Screams());
 		Assert.False(TestGame.Logged("Exception:"));
 	}

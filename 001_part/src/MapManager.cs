@@ -903,7 +903,7 @@ public class MapManager : MonoBehaviour
         DebugManager.Instance.CreatureDebug("Disconnecting creature from any associated block");
         // Only blocks whose Trigger child has a CreatureSpawnManager are touched; each one's
         // creature reference is cleared.
-        foreach (var go in GameObject.FindGameObjectsWithTag("MapBlock").Where(go => go.transform.FindChild("Trigger").GetComponent<CreatureSpawnManager>() != null))
+        foreach (var go in GameObject.FindGameObjectsWithTag("MapBlock").Where(go => go.transform.FindChild("Trigger") != null && go.transform.FindChild("Trigger").GetComponent<CreatureSpawnManager>() != null))
         {
             go.transform.FindChild("Trigger").GetComponent<CreatureSpawnManager>().spawnedCreature = null;
         }
