@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// trigger.
 /// </summary>
 public class ObjectiveItem : MonoBehaviour {
-	public enum ItemType {Glowsticks, Keys}
+	public enum ItemType {Glowsticks, Keys, Paper}
 	public ItemType itemType;
 	private bool _playerNear;
 	public Material outlineMaterial;
@@ -17,6 +17,11 @@ public class ObjectiveItem : MonoBehaviour {
 	
 	private void Awake () {
 		_playerNear = false;
+	}
+	private void Start () {
+		// The keys stay only in the keys room, the glowsticks only in the other objective room.
+		if(itemType != ItemType.Paper && (itemType == ItemType.Keys) != (transform.root.name == MapManager.Instance.KeysRoom))
+			DestroyObject(transform.gameObject);
 	}
 	private void OnGUI() {
 		GUI.skin = skin;
@@ -50,6 +55,10 @@ public class ObjectiveItem : MonoBehaviour {
 				break;
 				case ItemType.Keys:
 					MapManager.Instance.KeysPicked();
+					break;
+				case ItemType.Paper:
+					DetailManager.Instance.PaperPicked(transform.gameObject.name);
+					AudioManager.Instance.PlayPaperGrab();
 					break;
 				}
 				
