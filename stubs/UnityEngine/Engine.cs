@@ -128,6 +128,7 @@ namespace UnityEngine
 		{
 			var m = FindMessage(mb.GetType(), message, args.Length);
 			if (m == null) return null;
+			if (message == "OnGUI") GUI.color = Color.white; // each OnGUI starts untinted, as in Unity
 			try { return m.Invoke(mb, args.Length == 0 ? null : args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
 		}

@@ -1,0 +1,73 @@
+// The objectives in the game scene: both items in each objective room (each keeps itself only in its own), the access
+// gate and the way out in the exit room, the fade the way out uses, the gate's tooltip and the HUD's art.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void ObjectiveScene(MapManager map)
+	{
+		Obj("Fade").AddComponent<FadeInOut>().fadeOutTexture = Tex("fadeBlack");
+		map.ScreenKeyGUI.GetComponent<KeyGUI>().glowstickKey = Tex("glowstickKey");
+		var hud = GameObject.Find("GUI").GetComponent<GameGUI>();
+		hud.keysTexture = Tex("keysIcon");
+		hud.glowstickTexture = Tex("glowstickIcon");
+		// The glowstick lasts a minute; its object starts off, so its lights are dark until the first one is lit.
+		map.PlayerGameObject.GetComponent<PlayerController>().glowstickTime = 60f;
+		map.PlayerGameObject.transform.FindChild("Glowstick").gameObject.SetActive(false);
+		using (Engine.Prefabs())
+		{
+			var text = Obj("ScreenText");
+			text.AddComponent<GUIText>();
+			text.AddComponent<TextTimer>()._delay = 3f;
+			Resources.Register("ScreenText", text);
+		}
+	}
+
+	static partial void ObjectiveParts(GameObject block, string name)
+	{
+		if (name == "generatorRoom" || name == "waterPumpRoom")
+		{
+			Item(block.transform, new Vector3(2f, 1f, 0.5f), ObjectiveItem.ItemType.Glowsticks);
+			Item(block.transform, new Vector3(2f, 1f, -0.5f), ObjectiveItem.ItemType.Keys);
+		}
+		if (name != "exitRoom") return;
+		// The gate at the room's mouth, reached from the block before it (the exit room has no trigger of its own, so
+		// it goes a few seconds after the player leaves that block), the way out behind it.
+		var gate = Obj("Gate", block.transform, new Vector3(0f, 1.5f, -2f));
+		var near = gate.AddComponent<SphereCollider>();
+		near.isTrigger = true;
+		near.radius = 2f;
+		var door = gate.AddComponent<Door>();
+		door.sounds = new List<AudioClip> { Clip("gateRattle1", 1f), Clip("gateRattle2", 1f) };
+		door.openSound = Clip("gateOpen", 3f);
+		door.outlineMaterial = new Material("outline");
+		door.outlineMesh = Obj("GateMesh", gate.transform).AddComponent<MeshRenderer>();
+		door._audio = gate.AddComponent<AudioSource>();
+		door.useKey = Tex("useKey");
+		door.useMouse = Tex("useMouse");
+		var open = gate.AddComponent<Animation>();
+		open.playAutomatically = false;
+		open.AddClip(new AnimationClip("GateOpen", 2f), "GateOpen");
+		var finish = Obj("Finish", block.transform, new Vector3(0f, 1.5f, 1f));
+		finish.AddComponent<BoxCollider>().size = new Vector3(4f, 3f, 1f);
+		finish.GetComponent<BoxCollider>().isTrigger = true;
+		finish.AddComponent<Finish>();
+	}
+
+	// A pick-up: its trigger, its outline renderer and the use prompt's art.
+	static ObjectiveItem Item(Transform parent, Vector3 at, ObjectiveItem.ItemType type)
+	{
+		var go = Obj(type.ToString(), parent, at);
+		var near = go.AddComponent<SphereCollider>();
+		near.isTrigger = true;
+		near.radius = 2f;
+		var item = go.AddComponent<ObjectiveItem>();
+		item.itemType = type;
+		item.outlineMaterial = new Material("outline");
+		item.outlineObjects = new List<MeshRenderer> { Obj(type + "Mesh", go.transform).AddComponent<MeshRenderer>() };
+		item.useKey = Tex("useKey");
+		item.useMouse = Tex("useMouse");
+		return item;
+	}
+}
