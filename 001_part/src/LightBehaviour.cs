@@ -7,5 +7,10 @@ public class LightBehaviour : MonoBehaviour
 {
 	public void TurnOffLight()
 	{
+		foreach(Transform child in transform)
+		{
+			if(child.light != null)
+				child.light.enabled = false;
+		}
 	}
 }

@@ -146,9 +146,10 @@ namespace UnityEngine
 			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
 				if (!mb.destroyed && mb.enabled) Call(mb, message, args);
 		}
+		// Only to scripts whose Start has run, as Unity starts a script before its first Update.
 		static void Broadcast(string message, params object[] args)
 		{
-			foreach (var mb in Live<MonoBehaviour>()) if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, message, args);
+			foreach (var mb in Live<MonoBehaviour>()) if (!mb.destroyed && mb.started && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, message, args);
 		}
 
 		public static void SetFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
