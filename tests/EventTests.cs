@@ -94,7 +94,7 @@ public class EventTests
 		var room = Place("generatorRoom", 30f);
 		var inside = room.Find("RoomTrigger").GetComponent<InsideRoomTrigger>();
 		Move(new Vector3(0f, 1f, 28.5f));
-		Assert.True(inside.playerInside);
+		Assert.True(inside.playerInside && AudioManager.Instance.transform.Find("AmbientExternal/Generator") != null);
 		map.areGlowsticksPickedUp = map.areKeysPickedUp = true;
 		Move(room.position);
 		TestGame.Frames(60);
