@@ -160,8 +160,8 @@ public static partial class Scenes
 		{ "3wayBarred", Open(Anchor.FRONT, N, Anchor.BACK, N, Anchor.LEFT, N, Anchor.RIGHT, N) },
 		{ "deadEnd", Open(Anchor.BACK, N) },
 		{ "exitRoom", Open(Anchor.BACK, N) },
-		{ "generatorRoom", Open(Anchor.FRONT, N, Anchor.BACK, N) },
-		{ "waterPumpRoom", Open(Anchor.BACK, N, Anchor.LEFT, N) },
+		{ "generatorRoom", Open(Anchor.FRONT, N, Anchor.BACK, N, Anchor.LEFT, N) },
+		{ "waterPumpRoom", Open(Anchor.BACK, N, Anchor.LEFT, N, Anchor.RIGHT, N) },
 		{ "straightTunnel", Open(Anchor.FRONT, T, Anchor.BACK, N) },
 		{ "tunnelCorner", Open(Anchor.BACK, T, Anchor.RIGHT, T) },
 	};
