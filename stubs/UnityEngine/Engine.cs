@@ -143,8 +143,9 @@ namespace UnityEngine
 		internal static void Send(GameObject go, string message, params object[] args)
 		{
 			if (go == null || !go.live || !go.activeInHierarchy) return;
+			// Trigger messages reach disabled scripts too, as in Unity.
 			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-				if (!mb.destroyed && mb.enabled) Call(mb, message, args);
+				if (!mb.destroyed && (mb.enabled || message.StartsWith("OnTrigger"))) Call(mb, message, args);
 		}
 		static void Broadcast(string message, params object[] args)
 		{

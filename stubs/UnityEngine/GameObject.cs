@@ -56,6 +56,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
+			InitSerialized(c);
 			Attach(c);
 			if (live && activeInHierarchy && !Engine.Loading) Engine.AwakeComponent(c);
 			return c;

@@ -114,6 +114,19 @@ namespace UnityEngine
 			}
 		}
 
+		// As the inspector does when a script is added: serialized lists, arrays and [Serializable] classes start empty, not null.
+		internal static void InitSerialized(Component c)
+		{
+			if (c.GetType().Assembly == typeof(Object).Assembly) return;
+			for (var type = c.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var t = f.FieldType;
+					if (f.GetValue(c) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsNotSerialized || typeof(Object).IsAssignableFrom(t) || t == typeof(string) || !IsSerializable(t) || t.IsValueType) continue;
+					f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
+				}
+		}
+
 		static bool IsSerializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
