@@ -128,6 +128,8 @@ namespace UnityEngine
 		{
 			var m = FindMessage(mb.GetType(), message, args.Length);
 			if (m == null) return null;
+			// Each behaviour's OnGUI starts untinted: a colour set in one does not carry into the next.
+			if (message == "OnGUI") GUI.color = Color.white;
 			try { return m.Invoke(mb, args.Length == 0 ? null : args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
 		}

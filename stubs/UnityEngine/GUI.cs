@@ -89,10 +89,10 @@ namespace UnityEngine
             return value;
         }
 
-        internal static void AddTexture(Texture image)
+        internal static void AddTexture(Texture image, string part = "")
         {
             if (image == null) return;
-            building.Add("{texture " + image.name + " alpha " + color.a.ToString("F2", CultureInfo.InvariantCulture) + "}");
+            building.Add("{texture " + image.name + part + " alpha " + color.a.ToString("F2", CultureInfo.InvariantCulture) + "}");
         }
 
         public static bool Button(Rect position, string text) => AddButton(text);
@@ -105,8 +105,9 @@ namespace UnityEngine
         }
 
         public static void DrawTexture(Rect position, Texture image) => AddTexture(image);
-        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) => AddTexture(image);
-        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) => AddTexture(image);
+        // A part of the texture shows its offset in texture coordinates: {texture NAME at U,V alpha A}.
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) => AddTexture(image, string.Format(CultureInfo.InvariantCulture, " at {0:F2},{1:F2}", texCoords.x, texCoords.y));
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) => DrawTextureWithTexCoords(position, image, texCoords);
     }
 
     public static class GUILayout

@@ -1,0 +1,34 @@
+// The game scene's hints and touches: the crouch hint at the entrance's way out, the bars across
+// 3wayBarred's barred back opening and the floor triggers of the tunnel blocks and the water pump room.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static readonly Dictionary<string, PlayerController.FloorType> Floors = new Dictionary<string, PlayerController.FloorType>
+	{
+		{ "straightTunnel", PlayerController.FloorType.Dirt },
+		{ "tunnelCorner", PlayerController.FloorType.Dirt },
+		{ "waterPumpRoom", PlayerController.FloorType.Water },
+	};
+
+	static partial void TouchParts(GameObject block, string name)
+	{
+		if (name == "entrance")
+		{
+			var hint = Obj("CrouchKey", block.transform, new Vector3(0f, 1f, 2.5f));
+			hint.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+			hint.collider.isTrigger = true;
+			hint.AddComponent<CrouchKey>().crouchKey = Tex("crouchKey");
+		}
+		if (name == "3wayBarred")
+			Obj("Bars", block.transform, new Vector3(0f, 1f, -3f)).AddComponent<Bars>().sounds = new List<AudioClip> { Clip("bars1", 1.5f), Clip("bars2", 1.5f), Clip("bars3", 1.5f) };
+		if (!Floors.ContainsKey(name)) return;
+		// The floor under the block less half a unit at each side, so the zones of neighbouring blocks never touch at once.
+		var floor = Obj("FootSteps", block.transform, new Vector3(0f, 1f, 0f));
+		floor.AddComponent<BoxCollider>().size = new Vector3(5f, 2f, 5f);
+		floor.collider.isTrigger = true;
+		typeof(FootStepTrigger).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(floor.AddComponent<FootStepTrigger>(), Floors[name]);
+	}
+}
