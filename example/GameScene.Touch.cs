@@ -22,8 +22,9 @@ public static partial class Scenes
 			hint.collider.isTrigger = true;
 			hint.AddComponent<CrouchKey>().crouchKey = Tex("crouchKey");
 		}
+		// Beside the bars' terrain collider, on the default layer: the sphere is a trigger, not terrain.
 		if (name == "3wayBarred")
-			Obj("Bars", block.transform, new Vector3(0f, 1f, -3f)).AddComponent<Bars>().sounds = new List<AudioClip> { Clip("bars1", 1.5f), Clip("bars2", 1.5f), Clip("bars3", 1.5f) };
+			Obj("BarsRattle", block.transform, new Vector3(0f, 1f, -3f)).AddComponent<Bars>().sounds = new List<AudioClip> { Clip("bars1", 1.5f), Clip("bars2", 1.5f), Clip("bars3", 1.5f) };
 		if (!Floors.ContainsKey(name)) return;
 		// The floor under the block less half a unit at each side, so the zones of neighbouring blocks never touch at once.
 		var floor = Obj("FootSteps", block.transform, new Vector3(0f, 1f, 0f));

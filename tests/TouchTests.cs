@@ -21,6 +21,11 @@ public class TouchTests
 	}
 	static bool Shown(string line) { return GUI.Lines.Contains(line); }
 	static int Count(Func<string, bool> which) { return TestGame.Log.Count(which); }
+	// One of the game's block prefabs, placed away from the map.
+	static void Place(string block, float x, float z)
+	{
+		UnityEngine.Object.Instantiate(MapManager.Instance.normalBlocks.Find(b => b.name == block), new Vector3(x, 0f, z), Quaternion.identity);
+	}
 
 	[Fact]
 	public void CrouchHintShowsThreeSecondsOnce()
@@ -37,6 +42,46 @@ public class TouchTests
 		TestGame.Do("move Player 0 1 -1");
 		TestGame.Do("move Player 0 1 2.3");
 		Assert.False(Shown("to Crouch"));
+	}
+
+	[Fact]
+	public void BarsRattleWhenFacedNeverOverAnother()
+	{
+		TestGame.Start(2);
+		Place("3wayBarred", 0f, 60f);
+		TestGame.Frames(2);
+		Func<int> rattles = () => Count(l => l.StartsWith("Sound: bars") && l.EndsWith(" on BarsRattle"));
+		TestGame.Do("move Player 0 1 58");
+		Assert.Equal(1, rattles());
+		TestGame.Do("look 0 1 57");
+		TestGame.Do("press Use");
+		Assert.Equal(1, rattles());
+		TestGame.Do("wait 1.5");
+		TestGame.Do("press Use");
+		Assert.Equal(2, rattles());
+		TestGame.Do("look 0 1 70");
+		TestGame.Do("wait 1.5");
+		TestGame.Do("press Use");
+		Assert.Equal(2, rattles());
+		TestGame.Do("move Player 0 1 55");
+		TestGame.Do("move Player 0 1 58");
+		Assert.Equal(3, rattles());
+	}
+
+	[Fact]
+	public void FloorTriggersSetTheFloorAndLeavingSetsConcrete()
+	{
+		TestGame.Start(2);
+		Place("straightTunnel", 0f, 60f);
+		Place("waterPumpRoom", 30f, 60f);
+		TestGame.Frames(2);
+		var player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+		TestGame.Do("move Player 0 1 60");
+		Assert.Equal(PlayerController.FloorType.Dirt, player.currentFloortype);
+		TestGame.Do("move Player 30 1 60");
+		Assert.Equal(PlayerController.FloorType.Water, player.currentFloortype);
+		TestGame.Do("move Player 0 1 -1");
+		Assert.Equal(PlayerController.FloorType.Concrete, player.currentFloortype);
 	}
 
 	[Fact]
