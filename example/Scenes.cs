@@ -78,14 +78,15 @@ public static partial class Scenes
 		Obj("EndMenu").AddComponent<endGameGUI>();
 	}
 
-	// The first-run options: three sliders on a wall in front of the camera, each between its two markers.
+	// The first-run options: three sliders on a table under the camera, each between its two markers
+	// (brightness and sound run down the screen along -z, sensitivity across it along +x).
 	static void FirstRunOptions()
 	{
-		MainCamera(new Vector3(0f, 0f, -5f));
+		MainCamera(new Vector3(0f, 6f, 0f)).transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
 		var options = Obj("Options").AddComponent<MenuOptions3D>();
 		options.brightnessSlider = Slider("Brightness", Slider3D.SliderType.Brightness, new Vector3(-2f, 1f, 1f), new Vector3(-2f, 1f, -1f));
 		options.soundSlider = Slider("Sound", Slider3D.SliderType.Sound, new Vector3(0f, 1f, 1f), new Vector3(0f, 1f, -1f));
-		options.sensitivitySlider = Slider("Sensitivity", Slider3D.SliderType.Sensitivity, new Vector3(0f, -1f, 0f), new Vector3(2f, -1f, 0f));
+		options.sensitivitySlider = Slider("Sensitivity", Slider3D.SliderType.Sensitivity, new Vector3(0f, -1f, -2f), new Vector3(2f, -1f, -2f));
 	}
 
 	static Slider3D Slider(string name, Slider3D.SliderType type, Vector3 start, Vector3 end)
