@@ -49,6 +49,7 @@ public static class Program
 				else n = 1;
 				UnityEngine.GUI.Click(text, n);
 				Engine.Frame();
+				Engine.Frame(); // the frame that draws the click's answer
 				return string.Empty;
 			case "slide":
 				UnityEngine.GUI.Slide(int.Parse(words[1]), F(words[2]));

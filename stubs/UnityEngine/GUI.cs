@@ -85,7 +85,7 @@ namespace UnityEngine
             sliderCount++;
             if (slideN == sliderCount)
                 value = Math.Clamp(slideValue, Math.Min(left, right), Math.Max(left, right));
-            building.Add("<slider " + sliderCount + ": " + value.ToString("F2", CultureInfo.InvariantCulture) + ">");
+            building.Add("<slider " + sliderCount + ": " + (value + 0f).ToString("F2", CultureInfo.InvariantCulture) + ">");
             return value;
         }
 

@@ -33,8 +33,8 @@ namespace UnityEngine
         public static bool showCursor { get; set; } = true;
         public static bool lockCursor { get; set; }
 
-        /// <summary>The desktop's display mode.</summary>
-        public static Resolution currentResolution => new Resolution(1920, 1080, 60);
+        /// <summary>The display's mode: the desktop's in a window, the screen's own in full screen.</summary>
+        public static Resolution currentResolution => fullScreen ? new Resolution(width, height, 60) : new Resolution(1920, 1080, 60);
 
         /// <summary>The display modes the monitor offers (a fresh copy, as Unity returns).</summary>
         public static Resolution[] resolutions => (Resolution[])modes.Clone();
