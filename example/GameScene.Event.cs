@@ -101,9 +101,9 @@ public static partial class Scenes
 			effect.animToStop.wrapMode = WrapMode.Loop;
 			for (int side = -1; side <= 1; side += 2)
 			{
-				var wall = Obj("LightWall", at, new Vector3(2.8f * side, 2f, 0f), "LightWall");
+				var wall = Obj("LightWall", at, new Vector3(2.8f, 2f, 2f * side), "LightWall");
 				wall.AddComponent<LightBehaviour>();
-				for (int i = -1; i <= 1; i += 2) Obj("Light", wall.transform, new Vector3(0f, 0f, 1.5f * i)).AddComponent<Light>();
+				for (int i = -1; i <= 1; i += 2) Obj("Light", wall.transform, new Vector3(0f, 0f, 0.5f * i)).AddComponent<Light>();
 			}
 		}
 		if (name == "straightTunnel")
