@@ -86,7 +86,9 @@ public class BlindFold : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-		// Nothing sets bfStatus here; another script has to switch it to Up to start the reveal.
+		// Enter, or the end of the skip hint's time, switches bfStatus to Up to start the reveal.
+		if (Input.GetKeyDown(KeyCode.Return) || Time.time - _textTime > _textDelay)
+			bfStatus = BlindFoldStatus.Up;
 		switch ( bfStatus )
 		{
 			// Move up the textures
