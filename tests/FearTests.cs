@@ -14,6 +14,15 @@ public class FearTests
 	static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }
 	static float Roll() { return Mathf.Abs(Mathf.DeltaAngle(0f, Camera.main.transform.localEulerAngles.z)); }
 	static GameObject[] Live(string name) { return Engine.LiveObjects().Where(g => g.name == name).ToArray(); }
+	// How far the player walks forward in a second.
+	static float Walked()
+	{
+		float z = Player.transform.position.z;
+		Input.SetAxis("Vertical", 1f);
+		Wait(1f);
+		Input.SetAxis("Vertical", 0f);
+		return Player.transform.position.z - z;
+	}
 	static bool Drawn(string text) { return GUI.Lines.Any(l => l.Contains(text)); }
 
 	[Fact]
@@ -59,7 +68,8 @@ public class FearTests
 	{
 		Game();
 		for (int i = 0; i < 3; i++) San.IncreaseSanityLevel();
-		Wait(3f);
+		Wait(2f);
+		Assert.Equal(1f, Walked(), 1);
 		Assert.InRange(Player.getFaintProgress(), 0.1f, 0.2f);
 		Assert.True(Roll() > 0.1f);
 		Assert.InRange(Camera.main.fieldOfView, 100f, 110f);
@@ -70,6 +80,7 @@ public class FearTests
 		Assert.InRange(San._sanityValue, 150f, 151f);
 		Assert.Equal(0f, Player.getFaintProgress());
 		Assert.True(Roll() < 0.01f);
+		Assert.Equal(2f, Walked(), 1);
 	}
 
 	[Fact]
