@@ -128,6 +128,8 @@ namespace UnityEngine
 		{
 			var m = FindMessage(mb.GetType(), message, args.Length);
 			if (m == null) return null;
+			// Each behaviour's OnGUI starts untinted: a colour set in one does not carry into the next.
+			if (message == "OnGUI") GUI.color = Color.white;
 			try { return m.Invoke(mb, args.Length == 0 ? null : args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
 		}
@@ -143,8 +145,9 @@ namespace UnityEngine
 		internal static void Send(GameObject go, string message, params object[] args)
 		{
 			if (go == null || !go.live || !go.activeInHierarchy) return;
+			// Trigger messages reach disabled scripts too, as in Unity.
 			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-				if (!mb.destroyed && mb.enabled) Call(mb, message, args);
+				if (!mb.destroyed && (mb.enabled || message.StartsWith("OnTrigger"))) Call(mb, message, args);
 		}
 		static void Broadcast(string message, params object[] args)
 		{
