@@ -1,15 +1,15 @@
 // Stand-in for Unity: Ray, an origin and a normalized direction.
 namespace UnityEngine
 {
-    public struct Ray
-    {
-        Vector3 dir;
+	public struct Ray
+	{
+		Vector3 dir;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get => dir; set => dir = value.normalized; }
+		public Vector3 origin { get; set; }
+		public Vector3 direction { get => dir; set => dir = value.normalized; }
 
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
-    }
+		public Vector3 GetPoint(float distance) => origin + dir * distance;
+	}
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class Resources
-    {
-        static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
-        /// <summary>Driver: makes Resources.Load(name) return this prefab.</summary>
-        public static void Register(string name, Object prefab) => prefabs[name] = prefab;
+		/// <summary>Driver: makes Resources.Load(name) return this prefab.</summary>
+		public static void Register(string name, Object prefab) => prefabs[name] = prefab;
 
-        public static Object Load(string path) => path != null && prefabs.TryGetValue(path, out var o) ? o : null;
-    }
+		public static Object Load(string path) => path != null && prefabs.TryGetValue(path, out var o) ? o : null;
+	}
 }
