@@ -21,23 +21,25 @@ public static partial class Scenes
 			text.AddComponent<GUIText>();
 			text.AddComponent<TextTimer>()._delay = 3f;
 			Resources.Register("ScreenText", text);
+			// The paper details (made with the events) are picked up as the items are, their trigger reaching the player.
+			foreach (var paper in GameObject.Find("DetailManager").GetComponent<DetailManager>().paperList)
+			{
+				((GameObject)paper.detailObject).GetComponent<BoxCollider>().size = new Vector3(4f, 3f, 4f);
+				Pickable((GameObject)paper.detailObject, ObjectiveItem.ItemType.Paper);
+			}
 		}
 	}
 
 	static partial void ObjectiveParts(GameObject block, string name)
 	{
+		// Both items by a closed side of each objective room (the generator room's right, the water pump room's front).
 		if (name == "generatorRoom" || name == "waterPumpRoom")
-		{
-			Item(block.transform, new Vector3(2f, 1f, 0.5f), ObjectiveItem.ItemType.Glowsticks);
-			Item(block.transform, new Vector3(2f, 1f, -0.5f), ObjectiveItem.ItemType.Keys);
-		}
+			foreach (var type in new[] { ObjectiveItem.ItemType.Glowsticks, ObjectiveItem.ItemType.Keys })
+				Pickable(Near(Obj(type.ToString(), block.transform, name == "generatorRoom" ? new Vector3(1.5f, 1f, -1.5f) : new Vector3(0f, 1f, 2f))), type);
 		if (name != "exitRoom") return;
 		// The gate at the room's mouth, reached from the block before it (the exit room has no trigger of its own, so
 		// it goes a few seconds after the player leaves that block), the way out behind it.
-		var gate = Obj("Gate", block.transform, new Vector3(0f, 1.5f, -2f));
-		var near = gate.AddComponent<SphereCollider>();
-		near.isTrigger = true;
-		near.radius = 2f;
+		var gate = Near(Obj("Gate", block.transform, new Vector3(0f, 1.5f, -2f)));
 		var door = gate.AddComponent<Door>();
 		door.sounds = new List<AudioClip> { Clip("gateRattle1", 1f), Clip("gateRattle2", 1f) };
 		door.openSound = Clip("gateOpen", 3f);
@@ -55,19 +57,23 @@ public static partial class Scenes
 		finish.AddComponent<Finish>();
 	}
 
-	// A pick-up: its trigger, its outline renderer and the use prompt's art.
-	static ObjectiveItem Item(Transform parent, Vector3 at, ObjectiveItem.ItemType type)
+	// A trigger sphere for the player to be near the object.
+	static GameObject Near(GameObject go)
 	{
-		var go = Obj(type.ToString(), parent, at);
 		var near = go.AddComponent<SphereCollider>();
 		near.isTrigger = true;
 		near.radius = 2f;
+		return go;
+	}
+
+	// Makes an object a pick-up: its outline renderer and the use prompt's art.
+	static void Pickable(GameObject go, ObjectiveItem.ItemType type)
+	{
 		var item = go.AddComponent<ObjectiveItem>();
 		item.itemType = type;
 		item.outlineMaterial = new Material("outline");
 		item.outlineObjects = new List<MeshRenderer> { Obj(type + "Mesh", go.transform).AddComponent<MeshRenderer>() };
 		item.useKey = Tex("useKey");
 		item.useMouse = Tex("useMouse");
-		return item;
 	}
 }

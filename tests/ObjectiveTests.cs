@@ -18,12 +18,14 @@ public class ObjectiveTests
 	}
 	static string GlowsticksRoom { get { return Map.KeysRoom == "generatorRoom" ? "waterPumpRoom" : "generatorRoom"; } }
 
-	// Stands in the middle of the block at x and presses Use looking at the point given.
-	static void Use(float x, string look)
+	// Stands in the middle of the block and presses Use facing the point given.
+	static void Use(GameObject block, Vector3 at)
 	{
-		TestGame.Do("move Player " + x + " 1 60");
-		TestGame.Do("look " + look);
+		Player.transform.position = block.transform.position + Vector3.up;
+		TestGame.Frames(1);
+		Camera.main.transform.rotation = Quaternion.LookRotation(at - Camera.main.transform.position);
 		TestGame.Do("press Use");
+		TestGame.Frames(1);
 	}
 
 	[Fact]
@@ -32,37 +34,37 @@ public class ObjectiveTests
 		TestGame.Start(2);
 		TestGame.Frames(2);
 		var sanity = Camera.main.GetComponent<SanityManager>();
-		var glowsticks = Place(GlowsticksRoom).transform.FindChild("Glowsticks");
+		var room = Place(GlowsticksRoom);
+		var glowsticks = room.transform.FindChild("Glowsticks");
 		TestGame.Do("move Player 60 1 60");
-		Map.forceObjective = MapManager.ForceObjectivePhase.Phase1;
 		Assert.Equal(1, Shown("to Pick Up"));
 		Assert.Equal(2, glowsticks.GetComponent<ObjectiveItem>().outlineObjects[0].materials.Length);
+		Map.forceObjective = MapManager.ForceObjectivePhase.Phase1;
 		float fear = sanity._sanityValue;
-		Use(60f, "62 1 60.5");
+		Use(room, glowsticks.position);
 		Assert.True(Map.areGlowsticksPickedUp && glowsticks == null);
 		Assert.Equal(4, Map.GlowsticksCount);
 		Assert.True(sanity._sanityValue < fear - 150);
 		Assert.Equal(MapManager.ForceObjectivePhase.Stopped, Map.forceObjective);
 		Assert.True(TestGame.Logged("Sound: glowstickGrab") && Shown("to Light a Glowstick") == 1 && Shown("x 4") == 1);
 
-		Place(Map.KeysRoom, 120f);
-		Use(120f, "122 1 59.5");
+		room = Place(Map.KeysRoom, 120f);
+		Use(room, room.transform.FindChild("Keys").position);
 		Assert.True(Map.areKeysPickedUp);
 		Assert.Equal(5, Map.GlowsticksCount);
 		Assert.Equal(MapManager.CreatureMode.AggressiveOnly, Map.CreatureStatus);
 		Assert.True(TestGame.Logged("Sound: keysGrab") && Shown("keysIcon") == 1 && Shown("x 5") == 1);
 
-		// A paper detail as issue 5's details are spawned: named as its prefab, the item on it.
-		var paper = new GameObject("paper1");
-		paper.transform.position = new Vector3(120f, 1f, 61f);
-		var near = paper.AddComponent<SphereCollider>();
-		near.isTrigger = true;
-		near.radius = 1f;
-		paper.AddComponent<ObjectiveItem>().itemType = ObjectiveItem.ItemType.Paper;
-		paper.GetComponent<ObjectiveItem>().outlineObjects = new System.Collections.Generic.List<MeshRenderer>();
+		// A paper detail, spawned in a corridor and shown as the player comes near.
+		DetailManager.Instance.paperProbability = 1f;
+		DetailManager.Instance.paperDetailDelay = 0;
+		room = Place("straight", 180f);
+		TestGame.Do("move Player 180 1 60");
+		var paper = room.transform.FindChild("PaperDetail").GetChild(0);
+		var name = paper.name;
 		fear = sanity._sanityValue;
-		Use(120f, "120 1 61");
-		Assert.Contains("paper1", DetailManager.Instance._pickedPapers);
+		Use(room, paper.position);
+		Assert.Equal(new[] { name }, DetailManager.Instance._pickedPapers);
 		Assert.True(TestGame.Logged("Sound: paperGrab") && sanity._sanityValue < fear - 50 && paper == null);
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
@@ -84,9 +86,9 @@ public class ObjectiveTests
 	{
 		TestGame.Start(2);
 		TestGame.Frames(2);
-		var glowsticks = Place(GlowsticksRoom).transform.FindChild("Glowsticks");
-		Use(60f, "58 1 60");
-		TestGame.Frames(1);
+		var room = Place(GlowsticksRoom);
+		var glowsticks = room.transform.FindChild("Glowsticks");
+		Use(room, 2 * room.transform.position - glowsticks.position);
 		Assert.True(glowsticks != null && !Map.areGlowsticksPickedUp);
 		TestGame.Do("move Player 0 1 -1");
 		Assert.Single(glowsticks.GetComponent<ObjectiveItem>().outlineObjects[0].materials);
