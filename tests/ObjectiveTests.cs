@@ -89,7 +89,7 @@ public class ObjectiveTests
 		var room = Place(GlowsticksRoom);
 		var glowsticks = room.transform.FindChild("Glowsticks");
 		Use(room, 2 * room.transform.position - glowsticks.position);
-		Assert.True(glowsticks != null && !Map.areGlowsticksPickedUp);
+		Assert.True(glowsticks != null && !Map.areGlowsticksPickedUp && Shown("to Pick Up") == 1);
 		TestGame.Do("move Player 0 1 -1");
 		Assert.Single(glowsticks.GetComponent<ObjectiveItem>().outlineObjects[0].materials);
 		Assert.Equal(0, Shown("to Pick Up"));
