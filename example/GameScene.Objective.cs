@@ -19,7 +19,7 @@ public static partial class Scenes
 		{
 			var text = Obj("ScreenText");
 			text.AddComponent<GUIText>();
-			text.AddComponent<TextTimer>()._delay = 3f;
+			text.AddComponent<TextTimer>()._delay = 2.5f;
 			Resources.Register("ScreenText", text);
 			// The paper details (made with the events) are picked up as the items are, their trigger reaching the player.
 			foreach (var paper in GameObject.Find("DetailManager").GetComponent<DetailManager>().paperList)
@@ -41,7 +41,7 @@ public static partial class Scenes
 		// it goes a few seconds after the player leaves that block), the way out behind it.
 		var gate = Near(Obj("Gate", block.transform, new Vector3(0f, 1.5f, -2f)));
 		var door = gate.AddComponent<Door>();
-		door.sounds = new List<AudioClip> { Clip("gateRattle1", 1f), Clip("gateRattle2", 1f) };
+		door.sounds = new List<AudioClip> { Clip("gateRattle1", 3f), Clip("gateRattle2", 3f) };
 		door.openSound = Clip("gateOpen", 3f);
 		door.outlineMaterial = new Material("outline");
 		door.outlineMesh = Obj("GateMesh", gate.transform).AddComponent<MeshRenderer>();

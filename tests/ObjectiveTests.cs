@@ -142,10 +142,11 @@ public class ObjectiveTests
 		TestGame.Do("look 60 1.5 58");
 		Assert.Equal(1, Shown("to Use Keys"));
 		TestGame.Do("press Use");
+		TestGame.Do("wait 2");
 		TestGame.Do("press Use");
 		Assert.Equal(1, TestGame.Log.Count(l => l.Contains("Sound: gateRattle")));
 		Assert.Equal(1, Shown("You need the keys to the Access Gate"));
-		TestGame.Do("wait 3.5");
+		TestGame.Do("wait 1.5");
 		Assert.Equal(0, Shown("You need the keys"));
 
 		Map.areKeysPickedUp = true;
