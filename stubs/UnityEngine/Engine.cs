@@ -128,6 +128,8 @@ namespace UnityEngine
 		{
 			var m = FindMessage(mb.GetType(), message, args.Length);
 			if (m == null) return null;
+			// Each behaviour's OnGUI starts untinted: a colour set in one does not carry into the next.
+			if (message == "OnGUI") GUI.color = Color.white;
 			try { return m.Invoke(mb, args.Length == 0 ? null : args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
 		}
@@ -143,12 +145,14 @@ namespace UnityEngine
 		internal static void Send(GameObject go, string message, params object[] args)
 		{
 			if (go == null || !go.live || !go.activeInHierarchy) return;
+			// Trigger messages reach disabled scripts too, as in Unity.
 			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-				if (!mb.destroyed && mb.enabled) Call(mb, message, args);
+				if (!mb.destroyed && (mb.enabled || message.StartsWith("OnTrigger"))) Call(mb, message, args);
 		}
+		// Only to scripts whose Start has run, as Unity starts a script before its first Update.
 		static void Broadcast(string message, params object[] args)
 		{
-			foreach (var mb in Live<MonoBehaviour>()) if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, message, args);
+			foreach (var mb in Live<MonoBehaviour>()) if (!mb.destroyed && mb.started && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, message, args);
 		}
 
 		public static void SetFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
