@@ -17,6 +17,8 @@ public class EventTests
 		var map = MapManager.Instance;
 		prefabs = map.normalBlocks;
 		map.normalBlocks = prefabs.FindAll(b => b.name == "entrance" || b.name == "straight");
+		// No anchors for the creature: past 15 blocks a new block would bring it out of hiding.
+		foreach (var s in map.normalBlocks.Select(b => b.GetComponentInChildren<CreatureSpawnManager>())) { s.creatureAggressiveAnchores.Clear(); s.creatureAlertAgressiveAnchores.Clear(); }
 		TestGame.Frames(2);
 		return map;
 	}

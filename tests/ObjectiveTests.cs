@@ -58,6 +58,7 @@ public class ObjectiveTests
 		// A paper detail, spawned in a corridor and shown as the player comes near.
 		DetailManager.Instance.paperProbability = 1f;
 		DetailManager.Instance.paperDetailDelay = 0;
+		Map.CreatureStatus = MapManager.CreatureMode.Hidden;
 		room = Place("straight", 180f);
 		TestGame.Do("move Player 180 1 60");
 		var paper = room.transform.FindChild("PaperDetail").GetChild(0);
