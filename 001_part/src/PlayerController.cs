@@ -16,6 +16,7 @@ public class PlayerController : MonoBehaviour
 	public float WalkSpeed = 2f;
 	public float InsaneSpeed = 1f;
 	public float FaintTime = 5f;
+	public float glowstickTime;
 	private bool _slowed;
 	private float _faintTime;
 	private float _shake;
@@ -65,8 +66,6 @@ public class PlayerController : MonoBehaviour
 
 	// Glowstick: the Glowstick button lights one while some are left and none is lit; the
 	// Glowstick child starts inactive, so its lights stay dark until the first one is lit.
-	public float glowstickTime;
-
 	private void Update()
 	{
 		if(Input.GetButtonDown("Glowstick") && MapManager.Instance.GlowsticksCount > 0 && glowstickState == GlowstickState.Off)
