@@ -9,7 +9,7 @@ public static partial class Scenes
 	static void Game()
 	{
 		Debugging();
-		var events = Obj("EventManager").AddComponent<EventManager>();
+		Obj("EventManager").AddComponent<EventManager>();
 		Obj("DetailManager").AddComponent<DetailManager>();
 		Audio();
 		var ui = Obj("GUI");
