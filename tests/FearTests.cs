@@ -8,7 +8,7 @@ using L = SanityManager.SanityLevel;
 public class FearTests
 {
 	static SanityManager San { get { return SanityManager.Instance; } }
-	static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
+	static PlayerController Player { get { return GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>(); } }
 	static void Game() { TestGame.Start(2); TestGame.Frames(2); }
 	static void Wait(float s) { TestGame.Do("wait " + s); Assert.False(TestGame.Logged("Exception:")); }
 	static int Count(string text) { return TestGame.Log.Count(l => l.Contains(text)); }

@@ -79,8 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetClipCount() => states.Count;
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			AnimationState s = states.Find(x => x.name == newName);
@@ -118,7 +116,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
 		public void Stop() { foreach (AnimationState s in states) s.Stop(); }
-		public void Stop(string name) { states.Find(x => x.name == name)?.Stop(); }
 
 		internal override void OnEngineStart() { if (playAutomatically && enabled) Play(); }
 

@@ -9,8 +9,6 @@ namespace UnityEngine
 		public static bool runInBackground;
 		public static bool isPlaying { get { return true; } }
 		public static int loadedLevel { get { return Engine.LoadedLevel; } }
-		public static string loadedLevelName { get { return Engine.LoadedLevel >= 0 ? Engine.scenes[Engine.LoadedLevel].Key : string.Empty; } }
-		public static int levelCount { get { return Engine.scenes.Count; } }
 
 		// The scene is built at the end of the frame.
 		public static void LoadLevel(int index)

@@ -31,16 +31,6 @@ namespace UnityEngine
 			int frames = data == null ? 0 : data.Length / channels;
 			return new AudioClip { name = name, data = data, channels = channels, frequency = frequency, samples = frames, length = frequency > 0 ? (float)frames / frequency : 0f };
 		}
-
-		// Copies interleaved samples from the given frame on; false when the clip holds none.
-		public bool GetData(float[] buffer, int offsetSamples)
-		{
-			Array.Clear(buffer);
-			if (data == null) return false;
-			int start = offsetSamples * channels;
-			for (int i = 0; i < buffer.Length && start + i < data.Length; i++) if (start + i >= 0) buffer[i] = data[start + i];
-			return true;
-		}
 	}
 
 	public class AudioSource : Behaviour
@@ -136,8 +126,6 @@ namespace UnityEngine
 		static AudioClip recording;
 		static bool recordingOn;
 
-		public static string[] devices => new[] { "Stand-in microphone" };
-
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
 			AudioClip clip = null;
@@ -152,7 +140,6 @@ namespace UnityEngine
 		}
 
 		public static void End(string deviceName) { recordingOn = false; }
-		public static bool IsRecording(string deviceName) => recordingOn;
 
 		// Samples recorded so far: the whole file at once once recording started (at least 1).
 		public static int GetPosition(string deviceName) => recordingOn && recording != null ? Math.Max(1, recording.samples) : 0;

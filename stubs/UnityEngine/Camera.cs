@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f; // vertical, in degrees
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 
 		// The Camera on the live active object tagged "MainCamera".
 		public static Camera main
@@ -53,7 +52,5 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public float range = 10f;
-		public Color color = Color.white;
 	}
 }

@@ -171,10 +171,8 @@ namespace UnityEngine
 			}
 			lastFrameSeconds = now;
 			Time.frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.realtimeSinceStartup = (float)now;
 
 			foreach (var c in Live<Component>())
 			{
@@ -313,14 +311,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
 		{
 			invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay });
-		}
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && i.method == method);
 		}
 		static void RunInvokes()
 		{

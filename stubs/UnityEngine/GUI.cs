@@ -107,7 +107,6 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) => AddTexture(image);
 		// A part of the texture shows its offset in texture coordinates: {texture NAME at U,V alpha A}.
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) => AddTexture(image, string.Format(CultureInfo.InvariantCulture, " at {0:F2},{1:F2}", texCoords.x, texCoords.y));
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) => DrawTextureWithTexCoords(position, image, texCoords);
 	}
 
 	public static class GUILayout

@@ -32,7 +32,6 @@ namespace UnityEngine
 			public bool Down(T k) => down.Contains(k);
 			public bool Held(T k) => held.Contains(k);
 			public bool Up(T k) => up.Contains(k);
-			public bool AnyDown => down.Count > 0;
 			public void Press(T k) { down.Add(k); held.Add(k); tapped.Add(k); }
 			public void Hold(T k, bool on)
 			{
@@ -54,14 +53,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; private set; }
-		public static bool anyKeyDown => keys.AnyDown || buttons.AnyDown || mouse.AnyDown;
 
 		public static bool GetKeyDown(KeyCode key) => keys.Down(key);
-		public static bool GetKey(KeyCode key) => keys.Held(key);
-		public static bool GetKeyUp(KeyCode key) => keys.Up(key);
 		public static bool GetButtonDown(string buttonName) => buttons.Down(buttonName);
 		public static bool GetButton(string buttonName) => buttons.Held(buttonName);
-		public static bool GetButtonUp(string buttonName) => buttons.Up(buttonName);
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
 		public static bool GetMouseButtonDown(int button) => mouse.Down(button);
 		public static bool GetMouseButton(int button) => mouse.Held(button);

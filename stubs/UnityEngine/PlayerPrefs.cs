@@ -47,8 +47,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Values[key] = ("int", value.ToString(Inv)); Save(); }
 		public static void SetFloat(string key, float value) { Values[key] = ("float", value.ToString(Inv)); Save(); }
-		public static void SetString(string key, string value) { Values[key] = ("string", value ?? ""); Save(); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void Save()

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Random, a seedable source of random numbers, vectors and rotations.
+// Stand-in for Unity: Random, a seedable source of random numbers.
 using System;
 
 namespace UnityEngine
@@ -14,41 +14,5 @@ namespace UnityEngine
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => (float)(min + (max - (double)min) * Unit());
 		public static float value => (float)Unit();
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					float s = v.sqrMagnitude;
-					if (s <= 1f && s > 1e-4f) return v / (float)Math.Sqrt(s);
-				}
-			}
-		}
-
-		public static Quaternion rotation
-		{
-			get
-			{
-				// Uniform random unit quaternion (Shoemake).
-				double u1 = rng.NextDouble(), u2 = rng.NextDouble() * 2 * Math.PI, u3 = rng.NextDouble() * 2 * Math.PI;
-				double a = Math.Sqrt(1 - u1), b = Math.Sqrt(u1);
-				return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-			}
-		}
 	}
 }

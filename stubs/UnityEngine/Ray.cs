@@ -9,7 +9,5 @@ namespace UnityEngine
 
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get => dir; set => dir = value.normalized; }
-
-		public Vector3 GetPoint(float distance) => origin + dir * distance;
 	}
 }

@@ -45,17 +45,14 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public Texture mainTexture;
 
 		public Material(string name) { this.name = name; }
 		public Material(Material source)
 		{
 			name = source.name;
-			mainTexture = source.mainTexture;
 			foreach (var pair in source.colors) colors[pair.Key] = pair.Value;
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
 
@@ -65,8 +62,6 @@ namespace UnityEngine
 			if (colors.TryGetValue(propertyName, out Color c)) return c;
 			return propertyName == "_TintColor" || propertyName == "_Color" ? Color.white : Color.black;
 		}
-
-		public bool HasProperty(string propertyName) => colors.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_TintColor" || propertyName == "_MainTex";
 	}
 
 	public class Texture : Object

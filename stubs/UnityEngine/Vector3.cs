@@ -97,13 +97,6 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float s = Dot(onNormal, onNormal);
-			if (s < float.Epsilon) return zero;
-			return onNormal * (Dot(vector, onNormal) / s);
-		}
-
 		public override string ToString() => "(" + Mathf.Fmt(x, "F1") + ", " + Mathf.Fmt(y, "F1") + ", " + Mathf.Fmt(z, "F1") + ")";
 	}
 }
