@@ -20,6 +20,12 @@ public class PlayerController : MonoBehaviour
 	private bool _slowed;
 	private float _faintTime;
 	private float _shake;
+	private CameraShake _cameraShake;
+
+	private void Awake()
+	{
+		this._cameraShake = base.GetComponentInChildren<CameraShake>();
+	}
 
 	// Run, walk and the camera's shake; LateUpdate so the shake follows CameraShake's FixedUpdate.
 	private void LateUpdate()
@@ -28,9 +34,8 @@ public class PlayerController : MonoBehaviour
 		Vector3 move = new Vector3(Input.GetAxis("Horizontal"), 0f, Input.GetAxis("Vertical"));
 		base.transform.Translate(move * (this._slowed ? this.InsaneSpeed : this.WalkSpeed) * Time.deltaTime);
 		// The shake rolls the camera by the published offsets, in degrees, on top of where it looks.
-		CameraShake shake = base.GetComponentInChildren<CameraShake>();
-		float now = shake.insaneShakeVar + shake.chaseShakeVar;
-		shake.transform.Rotate(0f, 0f, now - this._shake);
+		float now = this._cameraShake.insaneShakeVar + this._cameraShake.chaseShakeVar;
+		this._cameraShake.transform.Rotate(0f, 0f, now - this._shake);
 		this._shake = now;
 	}
 
