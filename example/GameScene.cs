@@ -118,7 +118,10 @@ public static partial class Scenes
 		body.height = 1.8f;
 		body.radius = 0.4f;
 		player.AddComponent<AudioSource>().playOnAwake = false;
-		player.AddComponent<PlayerController>();
+		var controller = player.AddComponent<PlayerController>();
+		controller.ConcreteSteps = Sounds("stepConcrete", 3, 0.5f);
+		controller.DirtSteps = Sounds("stepDirt", 3, 0.5f);
+		controller.WaterSteps = Sounds("stepWater", 3, 0.5f);
 		player.AddComponent<AStarAgent>().layerMask = 1 << TerrainLayer;
 		Obj("Spawner", player.transform, Vector3.zero, "Spawner").AddComponent<SphereCollider>().radius = 0.3f;
 
@@ -153,7 +156,7 @@ public static partial class Scenes
 	const BlockAnchorType N = BlockAnchorType.Normal, T = BlockAnchorType.Tunnel;
 	static readonly Dictionary<string, KeyValuePair<Anchor, BlockAnchorType>[]> Openings = new Dictionary<string, KeyValuePair<Anchor, BlockAnchorType>[]>
 	{
-		{ "entrance", Open(Anchor.FRONT, N) },
+		{ "entrance", Open(Anchor.FRONT, N, Anchor.BACK, N) },
 		{ "straight", Open(Anchor.FRONT, N, Anchor.BACK, N) },
 		{ "corner", Open(Anchor.BACK, N, Anchor.RIGHT, N) },
 		{ "prisonCell01", Open(Anchor.FRONT, N, Anchor.BACK, N) },
@@ -224,7 +227,13 @@ public static partial class Scenes
 			spawns.creatureAggressiveAnchores = new List<Transform>();
 			spawns.creatureAlertAgressiveAnchores = new List<Transform>();
 		}
-		if (name == "entrance") Obj("TutorialKeys", block.transform).SetActive(false);
+		if (name == "entrance")
+		{
+			// The keys hint, shown in a first-time player's first game.
+			var keys = Obj("TutorialKeys", block.transform);
+			keys.AddComponent<GUITexture>().texture = Tex("tutorialKeys");
+			keys.SetActive(false);
+		}
 		CreatureParts(block, name);
 		EventParts(block, name);
 		ObjectiveParts(block, name);

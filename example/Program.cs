@@ -67,6 +67,10 @@ public static class Program
 				Input.HoldButton(words[1], words.Length < 3 || words[2] != "off");
 				Engine.Frame();
 				return string.Empty;
+			case "axis":
+				Input.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')).Trim(), F(words[words.Length - 1]));
+				Engine.Frame();
+				return string.Empty;
 			case "focus":
 				Engine.SetFocus(words[1] == "on");
 				Engine.Frame();

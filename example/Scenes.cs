@@ -87,6 +87,8 @@ public static partial class Scenes
 		options.brightnessSlider = Slider("Brightness", Slider3D.SliderType.Brightness, new Vector3(-2f, 1f, 1f), new Vector3(-2f, 1f, -1f));
 		options.soundSlider = Slider("Sound", Slider3D.SliderType.Sound, new Vector3(0f, 1f, 1f), new Vector3(0f, 1f, -1f));
 		options.sensitivitySlider = Slider("Sensitivity", Slider3D.SliderType.Sensitivity, new Vector3(0f, -1f, -2f), new Vector3(2f, -1f, -2f));
+		// Marks the first game, which shows the keys hint.
+		Obj("Tutorial", null, Vector3.zero, "Tutorial").AddComponent<DDOL>();
 	}
 
 	static Slider3D Slider(string name, Slider3D.SliderType type, Vector3 start, Vector3 end)

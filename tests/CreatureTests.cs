@@ -20,10 +20,11 @@ public class CreatureTests
 		TestGame.Frames(1);
 	}
 
-	// Creature standing at a point in the game's entrance, looking at a point, in a behaviour.
+	// Creature standing at a point in the game's entrance (its back shut), looking at a point, in a behaviour.
 	static AIMecanim Place(Vector3 at, Vector3 look)
 	{
 		TestGame.Start(2, "Creature");
+		TestGame.ShutTheEntrancesBack();
 		TestGame.Frames(2);
 		Creature.transform.position = at;
 		Creature.transform.rotation = Quaternion.LookRotation(look - at);
@@ -75,8 +76,9 @@ public class CreatureTests
 	public void ASpawnStandsAtAnAnchorOfTheModeAndNeverWhereItCutsThePlayerOff()
 	{
 		TestGame.Start(2, "CreatureSpawn");
+		// The player in the entrance's middle, its back shut: its way out is their only way on, its corners are aside.
+		TestGame.ShutTheEntrancesBack();
 		TestGame.Frames(2);
-		// The player in the entrance's middle: its way out is their only way on, its corners are aside.
 		TestGame.Do("move Player 0 1 0");
 		Transform way = Point(0f, 1f), corner = Point(2f, -2f), otherCorner = Point(-2f, -2f);
 		MapManager.Instance.CreatureStatus = MapManager.CreatureMode.AggressiveOnly;

@@ -69,7 +69,8 @@ public class EventTests
 		Straight(1).Find("Trigger").GetComponent<CreatureSpawnManager>().spawnedCreature = map.CreatureGO;
 		Move(Straight(1).Find("CaveIn").position);
 		Assert.True(TestGame.Logged("creature is in this block"));
-		// Coming from the entrance, a barrier beyond the cave-in's trigger would shut the player in.
+		// Coming from the entrance, its back shut, a barrier beyond the cave-in's trigger would shut the player in.
+		TestGame.ShutTheEntrancesBack();
 		int open = 0;
 		GameObject barrier = null;
 		for (int k = 2; open < 2 && k < 30; k++)
@@ -101,6 +102,7 @@ public class EventTests
 		Move(room.position);
 		TestGame.Frames(60);
 		Assert.True(map.AreLightsOff && TestGame.Logged("Sound: explosion") && TestGame.Logged("Sound: earsRinging on AudioManager"));
+		Assert.True(TestGame.Logged("Sound: breathFrighten1 on Breath"));
 		Assert.Equal(0.4f, RenderSettings.ambientLight.r, 3);
 		Assert.All(GameObject.FindGameObjectsWithTag("LightWall").SelectMany(w => w.transform.Cast<Transform>()), l => Assert.False(l.light.enabled));
 		var generator = room.Find("Generator");

@@ -17,11 +17,12 @@ public class FearTests
 	// How far the player walks forward in a second.
 	static float Walked()
 	{
+		TestGame.Do("axis Vertical 1");
 		float z = Player.transform.position.z;
-		Input.SetAxis("Vertical", 1f);
 		Wait(1f);
-		Input.SetAxis("Vertical", 0f);
-		return Player.transform.position.z - z;
+		z = Player.transform.position.z - z;
+		TestGame.Do("axis Vertical 0");
+		return z;
 	}
 	static bool Drawn(string text) { return GUI.Lines.Any(l => l.Contains(text)); }
 
@@ -135,6 +136,39 @@ public class FearTests
 	}
 
 	[Fact]
+	public void RunningOutpacesTheWalkAndLettingGoLeavesThePlayerOutOfBreath()
+	{
+		Game();
+		Assert.Equal(2f, Walked(), 1);
+		TestGame.Do("hold Run");
+		Assert.Equal(4f, Walked(), 1);
+		Assert.Equal(0, Count("Sound: breathExhausted"));
+		TestGame.Do("hold Run off");
+		Assert.Equal(1, Count("Sound: breathExhausted1 on Breath"));
+	}
+
+	[Fact]
+	public void TheMouseTurnsThePlayerAndTiltsTheCameraFurtherAtAHigherSensitivity()
+	{
+		float low = 0f;
+		foreach (float sensitivity in new[] { 0.1f, 0.9f })
+		{
+			TestGame.Start(2);
+			PlayerPrefs.SetFloat("_sensitivity", sensitivity);
+			Engine.LoadScene(2);
+			TestGame.Frames(2);
+			TestGame.Do("axis Mouse X 1");
+			TestGame.Do("axis Mouse X 0");
+			TestGame.Do("axis Mouse Y 1");
+			TestGame.Do("axis Mouse Y 0");
+			float yaw = Player.transform.eulerAngles.y, pitch = Mathf.DeltaAngle(0f, Camera.main.transform.localEulerAngles.x);
+			Assert.Equal(-yaw, pitch, 3);
+			Assert.True(yaw > low);
+			low = yaw;
+		}
+	}
+
+	[Fact]
 	public void BreathsRepeatPauseWhileRunningAndTriggeredOnesPushTheNextBack()
 	{
 		Game();
@@ -193,6 +227,11 @@ public class FearTests
 		TestGame.Do("click Main Menu");
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal(1f, Time.timeScale);
+		// The game's audio stays behind: the next game has one again.
+		Assert.Null(GameObject.FindGameObjectWithTag("Audio"));
+		TestGame.Do("click Start game");
+		TestGame.Do("click Proceed ->");
+		Assert.Single(GameObject.FindGameObjectsWithTag("Audio"));
 	}
 
 	[Fact]

@@ -128,7 +128,8 @@ public class MapTests
 		TestGame.Start(2);
 		// The entrance alone, before its trigger has spawned anything.
 		var anchor = Anchors(Blocks.Single())[0].transform;
-		// The entrance's only anchor is the one being filled: no other way on.
+		// The anchor being filled, and the back one shut off: no other way on.
+		TestGame.ShutTheEntrancesBack();
 		Assert.False(Map.FreeAnchorsAvailable(anchor));
 		Assert.Empty(Draws(100, 40).Intersect(new[] { "deadEnd", "exitRoom", "3wayBarred" }));
 	}
@@ -187,5 +188,45 @@ public class MapTests
 		Set("_gameInitTime", Time.time - 10 * 60 - 1);
 		Map.GetRandomPrefab(BlockAnchorType.Tunnel, anchor);
 		Assert.Equal(MapManager.CreatureMode.AggressiveOnly, Map.CreatureStatus);
+	}
+
+	[Fact]
+	public void TheEntranceDrawnAgainIsABlockToPassThrough()
+	{
+		TestGame.Start(2);
+		TestGame.Frames(2);
+		Map.normalBlocks = Map.normalBlocks.FindAll(b => b.name == "entrance" || b.name == "straight");
+		Set("_initRoomSpawned", false);
+		Set("_initLastSpawn", -10);
+		Random.seed = 1;
+		Object.Instantiate(Map.normalBlocks.Find(b => b.name == "straight"), new Vector3(0f, 0f, 60f), Quaternion.identity).name = "straight";
+		TestGame.Do("move Player 0 1 60");
+		var again = Blocks.Single(b => b.name == "entrance" && b.transform.position.z > 30f);
+		TestGame.Frames(2);
+		Assert.True(again != null);
+		TestGame.Do("move Player " + again.transform.position.x + " 1 " + again.transform.position.z);
+		Assert.All(Anchors(again), a => Assert.True(a.connectedBlock != null));
+	}
+
+	[Fact]
+	public void AGrownMapKeepsTheClocksPace()
+	{
+		Random.seed = 15;
+		TestGame.Start(2);
+		// Walked through at once, one unvisited block after another: the map grows and the creature comes out.
+		var walk = new System.Random(15);
+		var visited = new HashSet<Vector3>();
+		while (Blocks.Length < 30)
+		{
+			var next = Blocks.Where(b => b.name != "deadEnd" && b.name != "exitRoom" && !visited.Contains(b.transform.position)).ToList();
+			var to = next[walk.Next(next.Count)].transform.position;
+			visited.Add(to);
+			TestGame.Do("move Player " + to.x + " 1 " + to.z);
+		}
+		Assert.True(Map.CreatureGO.activeSelf);
+		// Standing still at the game's own pace: the blocks left behind go five seconds after they were left.
+		Engine.Paced = true;
+		TestGame.Do("wait 6");
+		Assert.InRange(Blocks.Length, 1, 14);
 	}
 }

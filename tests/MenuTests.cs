@@ -36,7 +36,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void FirstRunOptions_SlidersOpenAtSavedValues_DragLive_ContinueMakesAReturningPlayer()
+	public void FirstRunOptions_SlidersOpenAtSavedValues_DragLive_ContinueSavesAndMakesAReturningPlayer()
 	{
 		Start(5);
 		PlayerPrefs.SetFloat("_gama", 0.5f);
@@ -56,12 +56,15 @@ public class MenuTests
 		}
 		Assert.Equal(1f, RenderSettings.ambientLight.r, 3);
 		Assert.Equal(0f, AudioListener.volume, 3);
-		Assert.Equal(1f, PlayerPrefs.GetFloat("_gama"), 3);
-		Assert.Equal(0f, PlayerPrefs.GetFloat("_soundlevel"), 3);
-		Assert.Equal(1f, PlayerPrefs.GetFloat("_sensitivity"), 3);
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("_gama"), 3);
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat("_soundlevel"), 3);
+		Assert.Equal(0.75f, PlayerPrefs.GetFloat("_sensitivity"), 3);
 
 		TestGame.Do("click Continue");
 		Assert.Equal(1, Engine.LoadedLevel);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("_gama"), 3);
+		Assert.Equal(0f, PlayerPrefs.GetFloat("_soundlevel"), 3);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("_sensitivity"), 3);
 		Engine.LoadScene(0);
 		TestGame.Do("wait 6");
 		Assert.Equal(1, Engine.LoadedLevel);
@@ -82,6 +85,23 @@ public class MenuTests
 		Start(1);
 		TestGame.Do("click Exit");
 		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void TheKeysHintShowsInAFirstTimePlayersFirstGameOnly()
+	{
+		Start(0);
+		TestGame.Do("wait 6");
+		TestGame.Do("click Continue");
+		TestGame.Do("click Start game");
+		TestGame.Do("click Proceed ->");
+		TestGame.Frames(1);
+		Assert.Contains("{texture tutorialKeys}", GUI.Lines);
+		Application.LoadLevel(3);
+		TestGame.Frames(1);
+		TestGame.Do("click Retry");
+		Assert.Equal(2, Engine.LoadedLevel);
+		Assert.DoesNotContain("{texture tutorialKeys}", GUI.Lines);
 	}
 
 	[Fact]

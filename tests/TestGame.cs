@@ -31,4 +31,7 @@ public static class TestGame
 	public static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
 
 	public static bool Logged(string text) { return Log.Exists(l => l.Contains(text)); }
+
+	// A rock across the game's entrance's back opening: its way out is then the only way on.
+	public static void ShutTheEntrancesBack() { Scenes.Terrain("Rock", null, new Vector3(0f, 1.5f, -2.5f), new Vector3(2f, 3f, 0.2f)); }
 }

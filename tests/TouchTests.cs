@@ -69,19 +69,23 @@ public class TouchTests
 	}
 
 	[Fact]
-	public void FloorTriggersSetTheFloorAndLeavingSetsConcrete()
+	public void FootstepsSoundOfTheFloorUnderfootAndOfConcreteOnceItIsLeft()
 	{
 		TestGame.Start(2);
 		Place("straightTunnel", 0f, 60f);
 		Place("waterPumpRoom", 30f, 60f);
 		TestGame.Frames(2);
-		var player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
-		TestGame.Do("move Player 0 1 60");
-		Assert.Equal(PlayerController.FloorType.Dirt, player.currentFloortype);
-		TestGame.Do("move Player 30 1 60");
-		Assert.Equal(PlayerController.FloorType.Water, player.currentFloortype);
-		TestGame.Do("move Player 0 1 -1");
-		Assert.Equal(PlayerController.FloorType.Concrete, player.currentFloortype);
+		foreach (var floor in new[] { "0 1 60 Dirt", "30 1 60 Water", "0 1 -1 Concrete" })
+		{
+			TestGame.Do("move Player " + floor.Substring(0, floor.LastIndexOf(' ')));
+			TestGame.Log.Clear();
+			TestGame.Do("axis Vertical 1");
+			TestGame.Do("wait 1");
+			TestGame.Do("axis Vertical 0");
+			var steps = TestGame.Log.Where(l => l.StartsWith("Sound: step")).ToList();
+			Assert.NotEmpty(steps);
+			Assert.All(steps, s => Assert.StartsWith("Sound: step" + floor.Substring(floor.LastIndexOf(' ') + 1), s));
+		}
 	}
 
 	[Fact]

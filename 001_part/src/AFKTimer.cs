@@ -86,6 +86,7 @@ public class AFKTimer : MonoBehaviour
 		{
 			// Restores timeScale before leaving, otherwise the menu scene would load frozen.
 			Time.timeScale = 1f;
+			UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("Audio"));
 			Application.LoadLevel(1);
 		}
 		GUILayout.FlexibleSpace();
@@ -100,6 +101,7 @@ public class AFKTimer : MonoBehaviour
 		if (this._counting && this._maxTime - (float)(this.stopwatch.ElapsedMilliseconds / 1000L) < 0f)
 		{
 			Time.timeScale = 1f;
+			UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("Audio"));
 			Application.LoadLevel(1);
 		}
 		if (Input.GetKeyDown(KeyCode.Escape))

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// First-run options: the 3D sliders report here, each value applies live and is kept as the main
-/// menu keeps it.
+/// First-run options: the 3D sliders report here, each value applies live and is saved, as the main
+/// menu saves it, only on Continue.
 /// </summary>
 public class MenuOptions3D : MonoBehaviour
 {
@@ -43,10 +43,10 @@ public class MenuOptions3D : MonoBehaviour
 		GUI.skin = skin;
 		if(GUI.Button(new Rect(Screen.width * 0.5f - 100, Screen.height * 0.85f, 200, 35), "Continue"))
 		{
-			// Keeping the values marks the player as returning, so the splash goes to the menu from now on.
-			BrightnessChange(_gama);
-			SoundChange(_soundLevel);
-			SensitivityChange(_sensitivity);
+			// Saving the values marks the player as returning, so the splash goes to the menu from now on.
+			PlayerPrefs.SetFloat("_gama", _gama);
+			PlayerPrefs.SetFloat("_soundlevel", _soundLevel);
+			PlayerPrefs.SetFloat("_sensitivity", _sensitivity);
 			Application.LoadLevel(1);
 		}
 	}
@@ -55,19 +55,16 @@ public class MenuOptions3D : MonoBehaviour
 	{
 		_gama = value;
 		RenderSettings.ambientLight = new Color(value, value, value, 1.0f);
-		PlayerPrefs.SetFloat("_gama", value);
 	}
 
 	public void SoundChange(float value)
 	{
 		_soundLevel = value;
 		AudioListener.volume = value;
-		PlayerPrefs.SetFloat("_soundlevel", value);
 	}
 
 	public void SensitivityChange(float value)
 	{
 		_sensitivity = value;
-		PlayerPrefs.SetFloat("_sensitivity", value);
 	}
 }

@@ -234,6 +234,7 @@ public class SanityManager : MonoBehaviour
 			this.CharacterStressed(false, this._maxCameraFov - 20, 10f);
 			break;
 		case SanityManager.ScareType.Strong:
+			BreathManager.Instance.PlayBreath(BreathType.Frighten);
 			this.CharacterStressed(false, this._maxCameraFov - 10, this._defaultScaredSpeed);
 			break;
 		case SanityManager.ScareType.Chase:

@@ -89,6 +89,7 @@ namespace UnityEngine
 		{
 			go.live = true;
 			go.prefab = false;
+			Changes++;
 			if (!objects.Contains(go)) objects.Add(go);
 			foreach (Transform c in go.transform) MarkLive(c.gameObject);
 		}
@@ -106,13 +107,26 @@ namespace UnityEngine
 			Call(mb, "Awake");
 		}
 
+		// The live objects and their components by type, gathered again only after an object or component
+		// comes, goes, turns on or off or changes parent (each of which counts a change).
+		internal static int Changes;
+		// Counts each change of a pose or a collider's shape.
+		internal static int Moves;
+		static int gathered = -1;
+		static readonly Dictionary<Type, object> live = new Dictionary<Type, object>();
 		public static IEnumerable<GameObject> LiveObjects()
 		{
-			return objects.Where(g => !g.destroyed && g.activeInHierarchy).ToList();
+			return Live<GameObject>(() => objects.Where(g => !g.destroyed && g.activeInHierarchy).ToList());
 		}
 		internal static IEnumerable<T> Live<T>() where T : Component
 		{
-			return LiveObjects().SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList();
+			return Live<T>(() => LiveObjects().SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList());
+		}
+		static List<T> Live<T>(Func<List<T>> gather)
+		{
+			if (gathered != Changes) { live.Clear(); gathered = Changes; }
+			if (!live.TryGetValue(typeof(T), out var list)) live[typeof(T)] = list = gather();
+			return (List<T>)list;
 		}
 
 		internal static MethodInfo FindMessage(Type type, string name, int args)
@@ -245,6 +259,7 @@ namespace UnityEngine
 		internal static void DestroyNow(Object obj)
 		{
 			if (ReferenceEquals(obj, null) || obj.destroyed) return;
+			Changes++;
 			if (obj is GameObject go)
 			{
 				foreach (Transform child in go.transform) DestroyNow(child.gameObject);

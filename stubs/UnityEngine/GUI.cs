@@ -64,6 +64,8 @@ namespace UnityEngine
 		{
 			foreach (var t in Engine.Live<GUIText>())
 				if (t.enabled && !string.IsNullOrEmpty(t.text)) building.Add(t.text);
+			foreach (var t in Engine.Live<GUITexture>())
+				if (t.enabled && t.texture != null) building.Add("{texture " + t.texture.name + "}");
 			published = building.ToArray();
 			clickText = null; clickN = 0; slideN = 0;
 		}

@@ -41,6 +41,7 @@ namespace UnityEngine
 		{
 			if (activeSelfRaw == value) return;
 			activeSelfRaw = value;
+			Engine.Changes++;
 			if (value && activeInHierarchy) Engine.AwakeTree(this);
 		}
 
@@ -48,6 +49,7 @@ namespace UnityEngine
 		{
 			c.go = this;
 			components.Add(c);
+			Engine.Changes++;
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

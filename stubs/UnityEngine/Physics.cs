@@ -1,6 +1,7 @@
 // Stand-in for Unity: colliders (box, sphere, capsule), RaycastHit, and Physics (raycasts, overlap tests, trigger messages).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -19,8 +20,9 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
-		public Vector3 size = Vector3.one;
+		Vector3 _center = Vector3.zero, _size = Vector3.one;
+		public Vector3 center { get { return _center; } set { _center = value; Engine.Moves++; } }
+		public Vector3 size { get { return _size; } set { _size = value; Engine.Moves++; } }
 
 		internal override bool GetShape(out Shape s)
 		{
@@ -35,8 +37,10 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
+		Vector3 _center = Vector3.zero;
+		float _radius = 0.5f;
+		public Vector3 center { get { return _center; } set { _center = value; Engine.Moves++; } }
+		public float radius { get { return _radius; } set { _radius = value; Engine.Moves++; } }
 
 		internal override bool GetShape(out Shape s)
 		{
@@ -48,10 +52,13 @@ namespace UnityEngine
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1; // 0 = x, 1 = y, 2 = z (local axis)
+		Vector3 _center = Vector3.zero;
+		float _radius = 0.5f, _height = 2f;
+		int _direction = 1;
+		public Vector3 center { get { return _center; } set { _center = value; Engine.Moves++; } }
+		public float radius { get { return _radius; } set { _radius = value; Engine.Moves++; } }
+		public float height { get { return _height; } set { _height = value; Engine.Moves++; } }
+		public int direction { get { return _direction; } set { _direction = value; Engine.Moves++; } } // 0 = x, 1 = y, 2 = z (local axis)
 
 		internal override bool GetShape(out Shape s)
 		{
@@ -173,11 +180,29 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Where a ray (unit direction) starting outside the shape first meets it.
-		public bool Raycast(Vector3 o, Vector3 v, out float dist, out Vector3 normal)
+		// Whether a ray comes near the world-space bounds within its length (slabs along x, y and z, widened a little).
+		bool BoundsMeet(Vector3 o, Vector3 v, float length)
+		{
+			float tmin = 0f, tmax = length + Margin;
+			return Slab(o.x, v.x, min.x, max.x, ref tmin, ref tmax) && Slab(o.y, v.y, min.y, max.y, ref tmin, ref tmax) && Slab(o.z, v.z, min.z, max.z, ref tmin, ref tmax);
+		}
+		const float Margin = 1e-3f;
+		static bool Slab(float o, float v, float lo, float hi, ref float tmin, ref float tmax)
+		{
+			lo -= Margin;
+			hi += Margin;
+			if (Math.Abs(v) < 1e-9f) return o >= lo && o <= hi;
+			float t1 = (lo - o) / v, t2 = (hi - o) / v;
+			tmin = Math.Max(tmin, Math.Min(t1, t2));
+			tmax = Math.Min(tmax, Math.Max(t1, t2));
+			return tmin <= tmax;
+		}
+
+		// Where a ray (unit direction) starting outside the shape first meets it, within the given length.
+		public bool Raycast(Vector3 o, Vector3 v, float length, out float dist, out Vector3 normal)
 		{
 			dist = float.PositiveInfinity; normal = Vector3.zero;
-			if (Contains(o)) return false;
+			if (!BoundsMeet(o, v, length) || Contains(o)) return false;
 			if (box)
 			{
 				Vector3 lo = Local(o), lv = new Vector3(Vector3.Dot(v, ax), Vector3.Dot(v, ay), Vector3.Dot(v, az));
@@ -231,14 +256,32 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = ~0;
 
-		// Colliders that count: enabled, on live objects active in hierarchy, with their shapes.
-		static List<KeyValuePair<Collider, Shape>> Active(int layerMask)
+		// The live colliders and their shapes, gathered again only when an object, a pose or a collider's shape has changed.
+		static Collider[] colliders;
+		static Shape[] shapes;
+		static int shapesChanges = -1, shapesMoves = -1;
+
+		static void Gather()
 		{
-			var list = new List<KeyValuePair<Collider, Shape>>();
+			if (colliders != null && shapesChanges == Engine.Changes && shapesMoves == Engine.Moves) return;
+			var cs = new List<Collider>();
+			var ss = new List<Shape>();
 			foreach (Collider c in Engine.Live<Collider>())
-				if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.GetShape(out Shape s))
-					list.Add(new KeyValuePair<Collider, Shape>(c, s));
-			return list;
+				if (c.GetShape(out Shape s)) { cs.Add(c); ss.Add(s); }
+			colliders = cs.ToArray();
+			shapes = ss.ToArray();
+			shapesChanges = Engine.Changes;
+			shapesMoves = Engine.Moves;
+		}
+
+		static bool Counts(Collider c, int layerMask) => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0;
+
+		// Colliders that count: enabled, on live objects active in hierarchy, with their shapes.
+		static IEnumerable<KeyValuePair<Collider, Shape>> Active(int layerMask)
+		{
+			Gather();
+			for (int i = 0; i < colliders.Length; i++)
+				if (Counts(colliders[i], layerMask)) yield return new KeyValuePair<Collider, Shape>(colliders[i], shapes[i]);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -252,10 +295,11 @@ namespace UnityEngine
 			if (direction.sqrMagnitude < 1e-12f) return false;
 			Vector3 v = direction.normalized;
 			bool found = false;
-			foreach (var pair in Active(layerMask))
+			Gather();
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				if (!pair.Value.Raycast(origin, v, out float d, out Vector3 n) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
-				hitInfo = new RaycastHit { point = origin + v * d, normal = n, distance = d, collider = pair.Key };
+				if (!Counts(colliders[i], layerMask) || !shapes[i].Raycast(origin, v, maxDistance, out float d, out Vector3 n) || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+				hitInfo = new RaycastHit { point = origin + v * d, normal = n, distance = d, collider = colliders[i] };
 				found = true;
 			}
 			return found;
@@ -298,7 +342,7 @@ namespace UnityEngine
 		// the sides still live), then OnTriggerEnter for pairs that started.
 		internal static void UpdateTriggers()
 		{
-			var all = Active(AllLayers);
+			var all = Active(AllLayers).ToList();
 			var order = new int[all.Count];
 			for (int i = 0; i < order.Length; i++) order[i] = i;
 			Array.Sort(order, (i, j) => all[i].Value.min.x.CompareTo(all[j].Value.min.x));

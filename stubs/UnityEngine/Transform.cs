@@ -12,11 +12,12 @@ namespace UnityEngine
 		Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
 
-		internal void SetLocal(Vector3 p, Quaternion r, Vector3 s) { _localPosition = p; _localRotation = r; _localScale = s; }
+		internal void SetLocal(Vector3 p, Quaternion r, Vector3 s) { _localPosition = p; _localRotation = r; _localScale = s; Engine.Moves++; }
 		internal void AttachTo(Transform parent)
 		{
 			if (_parent != null) _parent.children.Remove(this);
 			_parent = parent;
+			Engine.Changes++;
 			if (parent != null) parent.children.Add(this);
 		}
 
@@ -55,20 +56,20 @@ namespace UnityEngine
 		public Transform FindChild(string name) { return Find(name); }
 		public bool IsChildOf(Transform parent) { return this == parent || (_parent != null && _parent.IsChildOf(parent)); }
 
-		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
-		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; Engine.Moves++; } }
+		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; Engine.Moves++; } }
+		public Vector3 localScale { get { return _localScale; } set { _localScale = value; Engine.Moves++; } }
+		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
 			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
-			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+			set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
 			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
@@ -91,8 +92,8 @@ namespace UnityEngine
 
 		// In the object's own space, as Unity's default.
 		public void Translate(Vector3 translation) { position += rotation * translation; }
-		public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
+		public void Rotate(Vector3 eulerAngles) { localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }
+		public void Rotate(Vector3 axis, float angle) { localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }
 	}
 }
