@@ -36,9 +36,13 @@ public static partial class Scenes
 		if (name == "3wayBarred")
 		{
 			// Behind the bars across the back opening, facing in.
-			var bars = Obj("CreatureBarsEvent", block.transform);
-			Obj("Anchor", bars.transform, new Vector3(0f, 1f, -4f));
+			var bars = Obj("CreatureBarsEvent", block.transform, Vector3.up);
+			var anchor = Obj("Anchor", bars.transform, new Vector3(0f, 0f, -4f));
 			bars.AddComponent<CreatureBarsEvent>()._blockCSM = block.transform.FindChild("Trigger").GetComponent<CreatureSpawnManager>();
+			// An editor tool: what the line from the room to the creature's place behind the bars meets. It logs every frame, so it starts off.
+			var ray = bars.AddComponent<Ray2Test>();
+			ray._target = anchor.transform;
+			ray.enabled = false;
 		}
 	}
 }

@@ -59,7 +59,11 @@ public static partial class Scenes
 			EventPipes(at, new Vector3(0f, 1.5f, 1f));
 			var bugs = EventBox("BugsTrigger", at, new Vector3(0f, 1.5f, -1f), new Vector3(3f, 3f, 2f));
 			bugs.AddComponent<BugsTrigger>();
-			Obj("Roaches", bugs.transform).SetActive(false);
+			// The roaches come out in batches once the event fires and crawl on.
+			var roaches = Obj("Roaches", bugs.transform, new Vector3(0f, -1.5f, 0f));
+			roaches.AddComponent<SpiderSpawn>().spiderPrefab = Obj("Roach");
+			roaches.GetComponent<SpiderSpawn>().spiderPrefab.AddComponent<Forward>();
+			roaches.SetActive(false);
 		}
 		if (corridor || name == "3wayBarred")
 		{
@@ -95,6 +99,10 @@ public static partial class Scenes
 			var effect = generator.AddComponent<ExplosionEffect>();
 			effect.toTurnOff = Obj("GeneratorLamp", generator.transform, Vector3.up);
 			effect.toTurnOn = Obj("Sparks", generator.transform, Vector3.up);
+			// A particle effect: its material's tint flickers.
+			effect.toTurnOn.AddComponent<MeshRenderer>().material = new Material("sparks");
+			effect.toTurnOn.renderer.sharedMaterial.SetColor("_TintColor", new Color(1f, 0.6f, 0.2f));
+			effect.toTurnOn.AddComponent<screenFlicker>();
 			effect.toTurnOn.SetActive(false);
 			effect.animToStop = generator.AddComponent<Animation>();
 			effect.animToStop.clip = new AnimationClip("generatorRunning", 2f);
@@ -139,8 +147,17 @@ public static partial class Scenes
 		{
 			pipes.particleSteam = Obj("particleSteam", null, new Vector3(1f, 2.5f, 0f));
 			pipes.particleWaterSplash = Obj("particleWaterSplash", null, new Vector3(-1f, 2.5f, 0f));
+			// Each burst plays its own sound and goes when it ends.
+			OneShot(pipes.particleSteam, Clip("steamHiss", 4f));
+			OneShot(pipes.particleWaterSplash, Clip("waterSplash", 4f));
 		}
 		return pipes.gameObject;
+	}
+
+	static void OneShot(GameObject go, AudioClip clip)
+	{
+		go.AddComponent<AudioSource>().playOnAwake = false;
+		go.AddComponent<AudioSourceTTL>().sounds = new List<AudioClip> { clip };
 	}
 
 	// Animation states of 3 seconds, looping when idle, played by the scripts.

@@ -1,5 +1,6 @@
 // The game scene's hints and touches: the crouch hint at the entrance's way out, the bars across
-// 3wayBarred's barred back opening and the floor triggers of the tunnel blocks and the water pump room.
+// 3wayBarred's barred back opening, the floor triggers of the tunnel blocks and the water pump room, the
+// maggots of the dead end, and the editor's tools, off as a fresh inspector leaves them.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -13,8 +14,32 @@ public static partial class Scenes
 		{ "waterPumpRoom", PlayerController.FloorType.Water },
 	};
 
+	static partial void TouchScene(MapManager map)
+	{
+		// The creature's ray to the player, and a blend between two of its animations.
+		map.CreatureGO.AddComponent<RaycastTest>();
+		var blend = map.CreatureGO.AddComponent<AnimationBlend>();
+		blend.anim1 = map.CreatureGO.animation["Idle"].clip;
+		blend.anim2 = map.CreatureGO.animation["Walk"].clip;
+		// A cube spawned two units ahead of the player's view.
+		map.PlayerGameObject.GetComponentInChildren<Camera>().gameObject.AddComponent<SpawnPos>().posz = 2f;
+		Obj("Microphone").AddComponent<MicroLoudness>();
+	}
+
 	static partial void TouchParts(GameObject block, string name)
 	{
+		if (name == "deadEnd")
+		{
+			// Maggots crawling in the far end, in the box between two corners.
+			var nest = Obj("Vexter", block.transform, new Vector3(0f, 0f, 2f));
+			Obj("Corner", nest.transform, new Vector3(-1f, 0f, -0.5f));
+			Obj("Corner", nest.transform, new Vector3(1f, 0.2f, 0.5f));
+			var vexter = nest.AddComponent<Vexter>();
+			vexter.maxMaggots = 5;
+			vexter.maggotPrefab = Obj("Maggot");
+			vexter.maggotPrefab.AddComponent<Animation>().clip = new AnimationClip("idle", 1f);
+			vexter.maggotPrefab.AddComponent<Spider>();
+		}
 		if (name == "entrance")
 		{
 			var hint = Obj("CrouchKey", block.transform, new Vector3(0f, 1f, 2.5f));

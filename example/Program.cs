@@ -1,8 +1,10 @@
 // The start: does Unity's part for the game. It registers the build's scenes, loads scene 0 and runs
 // the frame loop on commands typed on standard input, one a line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -105,6 +107,35 @@ public static class Program
 				Engine.Frame();
 				return string.Empty;
 			}
+			case "set":
+			case "menu":
+			{
+				// The editor's part: a script's public field or property set, or its context-menu item run, on an object active or not.
+				var go = Find(words[1], Engine.SceneObjects());
+				if (go == null) return "nothing named or tagged " + words[1];
+				var script = words.Length > 3 ? go.GetComponent(words[2]) : null;
+				if (script == null) return "no script " + (words.Length > 2 ? words[2] : "") + " on " + words[1];
+				var type = script.GetType();
+				if (words[0] == "menu")
+				{
+					var item = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+						.FirstOrDefault(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == words[3]);
+					if (item == null) return "no context menu item " + words[3] + " on " + words[2];
+					item.Invoke(script, null);
+				}
+				else
+				{
+					var field = type.GetField(words[3]);
+					var property = type.GetProperty(words[3]);
+					var valueType = field != null ? field.FieldType : property != null ? property.PropertyType : null;
+					if (valueType == null || words.Length < 5) return "no field or property " + words[3] + " on " + words[2];
+					var value = Convert.ChangeType(words[4], valueType, CultureInfo.InvariantCulture);
+					if (field != null) field.SetValue(script, value);
+					else property.SetValue(script, value);
+				}
+				Engine.Frame();
+				return string.Empty;
+			}
 			case "list":
 				return string.Join("\n", Engine.LiveObjects()
 					.Where(g => words.Length < 2 || g.tag == words[1] || g.name == words[1])
@@ -114,8 +145,9 @@ public static class Program
 		}
 	}
 
-	static GameObject Find(string nameOrTag)
+	static GameObject Find(string nameOrTag) { return Find(nameOrTag, Engine.LiveObjects()); }
+	static GameObject Find(string nameOrTag, IEnumerable<GameObject> among)
 	{
-		return Engine.LiveObjects().FirstOrDefault(g => g.tag == nameOrTag) ?? Engine.LiveObjects().FirstOrDefault(g => g.name == nameOrTag);
+		return among.FirstOrDefault(g => g.tag == nameOrTag) ?? among.FirstOrDefault(g => g.name == nameOrTag);
 	}
 }

@@ -63,6 +63,12 @@ public static partial class Scenes
 		menu.audio.playOnAwake = false;
 		var gui = menu.AddComponent<mainMenuGUI>();
 		gui.instructionsImage = Tex("instructions");
+		// The menu's music, one track after another, and a film of noise over the screen.
+		var music = Obj("MenuMusic").AddComponent<AudioSource>();
+		music.clip = Clip("menuTrack1", 30f);
+		music.playOnAwake = false;
+		music.gameObject.AddComponent<AudioPlaying>().clips = new List<AudioClip> { music.clip, Clip("menuTrack2", 30f) };
+		Obj("Noise").AddComponent<AnimatedTexture>().texture = Tex("noiseSheet");
 	}
 
 	static void Dead()
@@ -70,6 +76,10 @@ public static partial class Scenes
 		var cam = MainCamera(new Vector3(0f, 0.13f, 0f));
 		cam.gameObject.AddComponent<DraggingCam>();
 		Obj("DeadMenu").AddComponent<deadGUI>();
+		// The creature's shadow walking the floor beside the dragged camera.
+		var shadow = Obj("CreatureShadow", null, new Vector3(2f, 0.1f, 0f));
+		shadow.AddComponent<Animation>().clip = new AnimationClip("Floor_Walk", 1f);
+		shadow.AddComponent<CreatureShadow>();
 	}
 
 	static void End()

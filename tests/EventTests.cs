@@ -49,12 +49,28 @@ public class EventTests
 		events.BugsProbability = 0f;
 		Move(Straight(1).position);
 		Assert.True(TestGame.Logged("Sound: airBlast on AudioManager") ^ TestGame.Logged("Sound: waterPipe on AudioManager"));
-		Assert.NotNull(GameObject.Find("particleSteam(Clone)") ?? GameObject.Find("particleWaterSplash(Clone)"));
+		// The burst plays its own sound and goes when it ends.
+		var burst = GameObject.Find("particleSteam(Clone)") ?? GameObject.Find("particleWaterSplash(Clone)");
+		Assert.True(TestGame.Logged("Sound: steamHiss on particleSteam(Clone)") ^ TestGame.Logged("Sound: waterSplash on particleWaterSplash(Clone)"));
+		TestGame.Do("wait 3.9");
+		Assert.True(burst != null);
+		TestGame.Do("wait 0.2");
+		Assert.True(burst == null);
 		events.PipeSteamProbability = events.PipeWaterProbability = 0f;
 		events.BugsProbability = 1f;
 		Blocks(3);
 		Move(Straight(2).position);
-		Assert.True(Straight(2).Find("BugsTrigger/Roaches").gameObject.activeSelf);
+		// The roaches come out in batches of two to eight, and each crawls on a unit a second.
+		var roaches = Straight(2).Find("BugsTrigger/Roaches");
+		Assert.True(roaches.gameObject.activeSelf);
+		while (roaches.childCount == 0) TestGame.Frames(1);
+		int batch = roaches.childCount;
+		Assert.InRange(batch, 2, 8);
+		var roach = roaches.GetChild(0);
+		var from = roach.position;
+		TestGame.Do("wait 1");
+		Assert.True(roaches.childCount > batch);
+		Assert.Equal(1f, Vector3.Dot(roach.position - from, roach.forward), 3);
 		Assert.Equal(0, Engine.ExceptionCount);
 	}
 
@@ -107,6 +123,17 @@ public class EventTests
 		Assert.All(GameObject.FindGameObjectsWithTag("LightWall").SelectMany(w => w.transform.Cast<Transform>()), l => Assert.False(l.light.enabled));
 		var generator = room.Find("Generator");
 		Assert.True(generator.Find("Sparks").gameObject.activeSelf && !generator.Find("GeneratorLamp").gameObject.activeSelf && !generator.animation.enabled);
+		// The sparks' tint flickers on about three frames in ten, between a fifth and 1.2 times its own.
+		var tint = generator.Find("Sparks").renderer.material;
+		int flickers = 0;
+		for (int i = 0; i < 300; i++)
+		{
+			var before = tint.GetColor("_TintColor");
+			TestGame.Frames(1);
+			if (tint.GetColor("_TintColor") != before) flickers++;
+			Assert.InRange(tint.GetColor("_TintColor").r, 0.2f, 1.2f);
+		}
+		Assert.InRange(flickers, 60, 120);
 		TestGame.Log.Clear();
 		Move(new Vector3(0f, 1f, 28.5f));
 		Move(room.position);

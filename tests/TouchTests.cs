@@ -1,30 +1,18 @@
 // The small scripts: hints and touches, the death drag, the decor and the debug tools.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class TouchTests
 {
-	// An object of a test's own scene, its fields set before Awake.
-	static GameObject Make(string name, Vector3 at, Action<GameObject> setup)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.position = at;
-		setup(go);
-		go.SetActive(true);
-		return go;
-	}
 	static bool Shown(string line) { return GUI.Lines.Contains(line); }
 	static int Count(Func<string, bool> which) { return TestGame.Log.Count(which); }
-	// One of the game's block prefabs, placed away from the map.
+	// One of the game's block prefabs, placed away from the map and named as the map names it.
 	static void Place(string block, float x, float z)
 	{
-		UnityEngine.Object.Instantiate(MapManager.Instance.normalBlocks.Find(b => b.name == block), new Vector3(x, 0f, z), Quaternion.identity);
+		UnityEngine.Object.Instantiate(MapManager.Instance.normalBlocks.Find(b => b.name == block), new Vector3(x, 0f, z), Quaternion.identity).name = block;
 	}
 
 	[Fact]
@@ -108,59 +96,32 @@ public class TouchTests
 	}
 
 	[Fact]
-	public void SpriteSheetStepsThroughItsCellsAndTheTintFlickers()
+	public void TheMenuPlaysItsTracksOneAfterAnotherUnderASpriteSheetOfNoise()
 	{
-		TestGame.Start(4);
-		UnityEngine.Random.seed = 5;
-		Make("Sheet", Vector3.zero, g => g.AddComponent<AnimatedTexture>().texture = new Texture2D("sheet"));
-		var tint = Make("Lamp", Vector3.zero, g =>
-		{
-			g.AddComponent<MeshRenderer>().material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f));
-			g.AddComponent<screenFlicker>();
-		}).renderer.material;
+		TestGame.Start(1);
 		// Ten cells a second over 4 x 4 cells: the sixth, the seventh, then the sixth again after 1.6 s.
-		TestGame.Frames(17);
-		Assert.True(Shown("{texture sheet at 0.25,0.50 alpha 1.00}"));
+		TestGame.Frames(16);
+		Assert.True(Shown("{texture noiseSheet at 0.25,0.50 alpha 1.00}"));
 		TestGame.Frames(3);
-		Assert.True(Shown("{texture sheet at 0.50,0.50 alpha 1.00}"));
+		Assert.True(Shown("{texture noiseSheet at 0.50,0.50 alpha 1.00}"));
 		TestGame.Frames(45);
-		Assert.True(Shown("{texture sheet at 0.25,0.50 alpha 1.00}"));
-		int flickers = 0;
-		for (int i = 0; i < 300; i++)
-		{
-			var before = tint.GetColor("_TintColor");
-			TestGame.Frames(1);
-			var now = tint.GetColor("_TintColor");
-			if (now != before) flickers++;
-			Assert.InRange(now.r, 0.1f, 0.6f);
-		}
-		Assert.InRange(flickers, 60, 120);
+		Assert.True(Shown("{texture noiseSheet at 0.25,0.50 alpha 1.00}"));
+		Assert.Equal(1, Count(l => l.StartsWith("Sound: menuTrack") && l.EndsWith(" on MenuMusic")));
+		TestGame.Do("wait 60");
+		Assert.Equal(3, Count(l => l.StartsWith("Sound: menuTrack")));
 	}
 
 	[Fact]
-	public void MaggotsKeepTheirNumberInTheBoxAndEachGoesAfterFourSeconds()
+	public void MaggotsKeepTheirNumberInTheDeadEndsBoxAndEachGoesAfterFourSeconds()
 	{
-		TestGame.Start(4);
-		GameObject prefab;
-		using (Engine.Prefabs())
-		{
-			prefab = new GameObject("Maggot");
-			prefab.AddComponent<Animation>().clip = new AnimationClip("idle", 1f);
-			prefab.AddComponent<Spider>();
-		}
-		var nest = Make("Vexter", Vector3.zero, g =>
-		{
-			Scenes.Obj("Corner", g.transform, new Vector3(-1f, 0f, -2f));
-			Scenes.Obj("Corner", g.transform, new Vector3(2f, 1f, 3f));
-			var v = g.AddComponent<Vexter>();
-			v.maggotPrefab = prefab;
-			v.maxMaggots = 5;
-			v.maggots = new List<GameObject>();
-		}).GetComponent<Vexter>();
+		TestGame.Start(2);
+		Place("deadEnd", 0f, 60f);
+		var nest = GameObject.Find("Vexter").GetComponent<Vexter>();
 		TestGame.Frames(6);
 		var first = nest.maggots.ToList();
 		Assert.Equal(5, first.Count);
-		Assert.All(first, m => { var p = m.transform.position; Assert.True(p.x >= -1f && p.x <= 2f && p.y >= 0f && p.y <= 1f && p.z >= -2f && p.z <= 3f); });
+		Assert.All(first, m => { var p = m.transform.position; Assert.True(p.x >= -1f && p.x <= 1f && p.y >= 0f && p.y <= 0.2f && p.z >= 61.5f && p.z <= 62.5f); });
+		Assert.True(TestGame.Logged("Animation: idle on Maggot(Clone)"));
 		TestGame.Do("wait 3.7");
 		Assert.All(first, m => Assert.True(m != null));
 		for (int i = 0; i < 60; i++)
@@ -173,101 +134,40 @@ public class TouchTests
 	}
 
 	[Fact]
-	public void SpidersComeInBatchesAndWalkForward()
+	public void TheCreaturesShadowWalksTwentyFourUnitsAndBackOnTheDeathScreen()
 	{
-		TestGame.Start(4);
-		GameObject prefab;
-		using (Engine.Prefabs()) prefab = new GameObject("Spider", typeof(Forward));
-		var nest = Make("Spiders", Vector3.zero, g => g.AddComponent<SpiderSpawn>().spiderPrefab = prefab).transform;
-		TestGame.Do("wait 4.9");
-		Assert.Equal(0, nest.childCount);
-		TestGame.Do("wait 0.2");
-		int batch = nest.childCount;
-		Assert.InRange(batch, 2, 8);
-		var spider = nest.GetChild(0);
-		var from = spider.position;
-		TestGame.Do("wait 1");
-		Assert.True(nest.childCount > batch);
-		Assert.Equal(1f, Vector3.Dot(spider.position - from, spider.forward), 3);
-		Assert.Equal(1f, (spider.position - from).magnitude, 3);
-	}
-
-	[Fact]
-	public void ShadowWalksTwentyFourUnitsAndBack()
-	{
-		TestGame.Start(4);
-		var shadow = Make("Shadow", new Vector3(10f, 0.1f, 0f), g =>
-		{
-			g.AddComponent<Animation>().clip = new AnimationClip("Floor_Walk", 1f);
-			g.AddComponent<CreatureShadow>();
-		}).transform;
+		TestGame.Start(3);
+		var shadow = GameObject.Find("CreatureShadow").transform;
 		float min = 99f, max = -99f;
 		for (int i = 0; i < 370; i++)
 		{
 			TestGame.Frames(1);
 			if (i < 200) min = Mathf.Min(min, shadow.position.x); else max = Mathf.Max(max, shadow.position.x);
 		}
-		Assert.InRange(min, -14.05f, -13.95f);
-		Assert.InRange(max, 9.95f, 10.05f);
+		Assert.InRange(min, -22.05f, -21.95f);
+		Assert.InRange(max, 1.95f, 2.05f);
 		Assert.Equal(3f, shadow.animation["Floor_Walk"].speed);
 		Assert.False(TestGame.Logged("Exception"));
 	}
 
 	[Fact]
-	public void FlagsPlayBlendAndSpawnOnce()
+	public void EditorFlagsPlayTheCreaturesBlendAndSpawnACubeOnce()
 	{
-		TestGame.Start(4);
-		var clips = new[] { new AnimationClip("idle", 1f), new AnimationClip("walk", 1f) };
-		var blend = Make("Blend", Vector3.zero, g =>
-		{
-			var a = g.AddComponent<Animation>();
-			foreach (var c in clips) a.AddClip(c, c.name);
-			var b = g.AddComponent<AnimationBlend>();
-			b.anim1 = clips[0];
-			b.anim2 = clips[1];
-			b.blend = true;
-		}).GetComponent<AnimationBlend>();
-		var spawn = Make("SpawnPos", new Vector3(1f, 0f, 0f), g =>
-		{
-			g.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-			g.AddComponent<SpawnPos>().posz = 2f;
-		}).GetComponent<SpawnPos>();
+		TestGame.Start(2);
+		MapManager.Instance.CreatureGO.SetActive(true);
 		TestGame.Frames(2);
-		Assert.False(TestGame.Logged("Animation:"));
-		blend.reset = true;
-		TestGame.Frames(2);
-		blend.blend = true;
-		spawn.spawn = true;
-		TestGame.Frames(2);
-		Assert.Equal(new[] { "Animation: idle on Blend", "Animation: walk on Blend" }, TestGame.Log.Where(l => l.StartsWith("Animation:")));
+		TestGame.Log.Clear();
+		TestGame.Do("set Creature AnimationBlend reset true");
+		TestGame.Do("set Creature AnimationBlend blend true");
+		Assert.Equal(new[] { "Animation: Idle on Creature", "Animation: Walk on Creature" }, TestGame.Log.Where(l => l.StartsWith("Animation:")));
+		Assert.False(MapManager.Instance.CreatureGO.GetComponent<AnimationBlend>().blend);
+		TestGame.Do("set MainCamera SpawnPos spawn true");
+		TestGame.Frames(1);
 		var cube = GameObject.Find("Cube").transform;
 		Assert.Null(cube.parent);
-		Assert.True(Vector3.Distance(new Vector3(3f, 0f, 0f), cube.position) < 0.001f);
+		Assert.True(Vector3.Distance(new Vector3(0f, 1.7f, 1f), cube.position) < 0.001f);
 		Assert.Single(Engine.LiveObjects(), o => o.name == "Cube");
-	}
-
-	[Fact]
-	public void TimedDecorGoesAndPlaylistPlaysOnAfterTheOther()
-	{
-		TestGame.Start(4);
-		var text = Make("Text", Vector3.zero, g => g.AddComponent<TextTimer>()._delay = 2f);
-		var shot = Make("Shot", Vector3.zero, g =>
-		{
-			g.AddComponent<AudioSource>();
-			g.AddComponent<AudioSourceTTL>().sounds = new List<AudioClip> { Scenes.Clip("thud", 1f) };
-		});
-		Make("Playlist", Vector3.zero, g =>
-		{
-			g.AddComponent<AudioSource>();
-			g.AddComponent<AudioPlaying>().clips = new List<AudioClip> { Scenes.Clip("songA", 1f), Scenes.Clip("songB", 1f) };
-		});
-		TestGame.Do("wait 0.9");
-		Assert.True(text != null && shot != null);
-		Assert.Equal(1, Count(l => l.StartsWith("Sound: song")));
-		TestGame.Do("wait 1.6");
-		Assert.True(text == null && shot == null);
-		Assert.Equal(1, Count(l => l == "Sound: thud on Shot"));
-		Assert.Equal(3, Count(l => l.StartsWith("Sound: song")));
+		Assert.Equal("no field or property spawned on SpawnPos", TestGame.Do("set MainCamera SpawnPos spawned true"));
 	}
 
 	[Fact]
@@ -283,29 +183,27 @@ public class TouchTests
 	}
 
 	[Fact]
-	public void RayTestsLogWhatTheRayMeets()
+	public void RayToolsLogWhatTheirRaysMeetOnceTurnedOn()
 	{
-		TestGame.Start(4);
-		var target = Make("Target", new Vector3(0f, 0f, 6f), g => { g.tag = "Player"; g.AddComponent<BoxCollider>(); });
-		var wall = Make("Wall", new Vector3(0f, 0f, 3f), g => g.AddComponent<BoxCollider>());
-		var rays = Make("Rays", Vector3.zero, g =>
-		{
-			g.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-			g.AddComponent<RaycastTest>()._active = true;
-			g.AddComponent<Ray2Test>()._target = target.transform;
-		});
-		TestGame.Frames(1);
-		Assert.Equal(2, Count(l => l == "Wall"));
-		wall.SetActive(false);
-		TestGame.Frames(1);
-		Assert.Equal(2, Count(l => l == "Target"));
-		Assert.Equal(90f, rays.GetComponent<Ray2Test>().angle, 3);
+		TestGame.Start(2);
+		Place("3wayBarred", 0f, 60f);
+		var creature = MapManager.Instance.CreatureGO;
+		creature.transform.position = new Vector3(0f, 1f, 2f);
+		creature.SetActive(true);
+		TestGame.Frames(2);
+		Assert.False(TestGame.Log.Contains("BarsRattle") || TestGame.Log.Contains("Player(Clone)"));
+		TestGame.Do("set Creature RaycastTest _active true");
+		Assert.Contains("Player(Clone)", TestGame.Log);
+		TestGame.Do("set CreatureBarsEvent Ray2Test enabled true");
+		// The first thing on the line behind the bars: the rattle's trigger sphere in front of them.
+		Assert.Contains("BarsRattle", TestGame.Log);
+		Assert.Equal(180f, GameObject.Find("CreatureBarsEvent").GetComponent<Ray2Test>().angle, 3);
 	}
 
 	[Fact]
 	public void MicroTestRecordsTheMicrophoneAndLogsItsLoudness()
 	{
-		TestGame.Start(4);
+		TestGame.Start(2);
 		// One second of a 440 Hz tone at half scale, PCM 16-bit mono at 8 kHz.
 		var wav = new MemoryStream();
 		var w = new BinaryWriter(wav);
@@ -315,14 +213,12 @@ public class TouchTests
 		for (int i = 0; i < 8000; i++) w.Write((short)(16384 * Math.Sin(2 * Math.PI * 440 * i / 8000)));
 		Microphone.SourceFile = Path.Combine(Path.GetTempPath(), "touch-tests-mic.wav");
 		File.WriteAllBytes(Microphone.SourceFile, wav.ToArray());
-		var mic = Make("Mic", Vector3.zero, g => g.AddComponent<MicroLoudness>()).GetComponent<MicroLoudness>();
 		TestGame.Frames(2);
-		typeof(MicroLoudness).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-			.Single(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == "MicroTest").Invoke(mic, null);
-		TestGame.Frames(3);
+		TestGame.Do("menu Microphone MicroLoudness MicroTest");
+		TestGame.Frames(2);
 		// The mean of |sin| at half scale, times the sensitivity of 100.
-		Assert.InRange(mic.loudness, 30f, 34f);
-		Assert.True(TestGame.Log.Any(l => float.TryParse(l, out float v) && v > 1f));
+		Assert.InRange(GameObject.Find("Microphone").GetComponent<MicroLoudness>().loudness, 30f, 34f);
+		Assert.Contains(TestGame.Log, l => float.TryParse(l, out float v) && v > 1f);
 		Microphone.SourceFile = "";
 	}
 }

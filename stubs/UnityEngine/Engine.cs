@@ -118,6 +118,8 @@ namespace UnityEngine
 		{
 			return Live<GameObject>(() => objects.Where(g => !g.destroyed && g.activeInHierarchy).ToList());
 		}
+		// Every object of the loaded scenes, active or not, as the editor's hierarchy shows them.
+		public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToList(); }
 		internal static IEnumerable<T> Live<T>() where T : Component
 		{
 			return Live<T>(() => LiveObjects().SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList());
