@@ -61,8 +61,9 @@ public static partial class Scenes
 			bugs.AddComponent<BugsTrigger>();
 			// The roaches come out in batches once the event fires and crawl on.
 			var roaches = Obj("Roaches", bugs.transform, new Vector3(0f, -1.5f, 0f));
-			roaches.AddComponent<SpiderSpawn>().spiderPrefab = Obj("Roach");
-			roaches.GetComponent<SpiderSpawn>().spiderPrefab.AddComponent<Forward>();
+			var roach = Obj("Roach");
+			roach.AddComponent<Forward>();
+			roaches.AddComponent<SpiderSpawn>().spiderPrefab = roach;
 			roaches.SetActive(false);
 		}
 		if (corridor || name == "3wayBarred")
@@ -100,8 +101,9 @@ public static partial class Scenes
 			effect.toTurnOff = Obj("GeneratorLamp", generator.transform, Vector3.up);
 			effect.toTurnOn = Obj("Sparks", generator.transform, Vector3.up);
 			// A particle effect: its material's tint flickers.
-			effect.toTurnOn.AddComponent<MeshRenderer>().material = new Material("sparks");
-			effect.toTurnOn.renderer.sharedMaterial.SetColor("_TintColor", new Color(1f, 0.6f, 0.2f));
+			var sparks = new Material("sparks");
+			sparks.SetColor("_TintColor", new Color(1f, 0.6f, 0.2f));
+			effect.toTurnOn.AddComponent<MeshRenderer>().material = sparks;
 			effect.toTurnOn.AddComponent<screenFlicker>();
 			effect.toTurnOn.SetActive(false);
 			effect.animToStop = generator.AddComponent<Animation>();
