@@ -37,9 +37,11 @@ public static partial class Scenes
 			foreach (var type in new[] { ObjectiveItem.ItemType.Glowsticks, ObjectiveItem.ItemType.Keys })
 				Pickable(Near(Obj(type.ToString(), block.transform, name == "generatorRoom" ? new Vector3(1.5f, 1f, -1.5f) : new Vector3(0f, 1f, 2f))), type);
 		if (name != "exitRoom") return;
-		// The gate at the room's mouth, reached from the block before it (the exit room has no trigger of its own, so
-		// it goes a few seconds after the player leaves that block), the way out behind it.
-		var gate = Near(Obj("Gate", block.transform, new Vector3(0f, 1.5f, -2f)));
+		// The gate across the room's mouth, reached from the block before it (the exit room has no trigger of its own, so
+		// it goes a few seconds after the player leaves that block: the closed gate keeps the player in it), the way out
+		// behind it. Its opening lifts it out of the way.
+		var gate = Near(Obj("Gate", block.transform, new Vector3(0f, 1.5f, -3f)));
+		gate.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 0.4f);
 		var door = gate.AddComponent<Door>();
 		door.sounds = new List<AudioClip> { Clip("gateRattle1", 3f), Clip("gateRattle2", 3f) };
 		door.openSound = Clip("gateOpen", 3f);
@@ -50,7 +52,7 @@ public static partial class Scenes
 		door.useMouse = Tex("useMouse");
 		var open = gate.AddComponent<Animation>();
 		open.playAutomatically = false;
-		open.AddClip(new AnimationClip("GateOpen", 2f), "GateOpen");
+		open.AddClip(new AnimationClip("GateOpen", 2f) { offset = new Vector3(0f, 3f, 0f) }, "GateOpen");
 		var finish = Obj("Finish", block.transform, new Vector3(0f, 1.5f, 1f));
 		finish.AddComponent<BoxCollider>().size = new Vector3(4f, 3f, 1f);
 		finish.GetComponent<BoxCollider>().isTrigger = true;

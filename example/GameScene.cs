@@ -114,7 +114,7 @@ public static partial class Scenes
 	{
 		var player = Obj("Player", null, Vector3.zero, "Player");
 		player.layer = 9;
-		var body = player.AddComponent<CapsuleCollider>();
+		var body = player.AddComponent<CharacterController>();
 		body.height = 1.8f;
 		body.radius = 0.4f;
 		player.AddComponent<AudioSource>().playOnAwake = false;

@@ -161,6 +161,28 @@ public class ObjectiveTests
 	}
 
 	[Fact]
+	public void WallsAndTheClosedGateStopTheWalkAndTheOpenedGateLetsItOnToTheEnd()
+	{
+		TestGame.Start(2);
+		TestGame.Frames(2);
+		// Slantwise at the entrance's side wall: stopped at it, sliding along it.
+		TestGame.Do("axis Horizontal 1");
+		TestGame.Do("axis Vertical 1");
+		TestGame.Do("wait 1.5");
+		Assert.Equal(2.5f, Player.transform.position.x, 2);
+		Assert.InRange(Player.transform.position.z, 1.9f, 2.1f);
+		TestGame.Do("axis Horizontal 0");
+		Place("exitRoom");
+		TestGame.Do("move Player 60 1 55");
+		TestGame.Do("wait 2");
+		Assert.Equal(56.4f, Player.transform.position.z, 2);
+		Map.areKeysPickedUp = true;
+		TestGame.Do("press Use");
+		TestGame.Do("wait 9");
+		Assert.Equal(4, Engine.LoadedLevel);
+	}
+
+	[Fact]
 	public void WalkingThroughTheExitFadesOutToTheEndScreen()
 	{
 		TestGame.Start(2);

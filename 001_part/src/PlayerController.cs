@@ -31,6 +31,7 @@ public class PlayerController : MonoBehaviour
 	private float _faintTime;
 	private float _shake;
 	private CameraShake _cameraShake;
+	private CharacterController _controller;
 	private float _sensitivity;
 	private float _pitch;
 	private float _stepDistance;
@@ -39,6 +40,7 @@ public class PlayerController : MonoBehaviour
 	private void Awake()
 	{
 		this._cameraShake = base.GetComponentInChildren<CameraShake>();
+		this._controller = base.GetComponent<CharacterController>();
 		// As the first-run options saved it.
 		this._sensitivity = PlayerPrefs.HasKey("_sensitivity") ? PlayerPrefs.GetFloat("_sensitivity") : 0.5f;
 	}
@@ -57,7 +59,8 @@ public class PlayerController : MonoBehaviour
 		}
 		this.isRunning = run;
 		float speed = this._slowed ? this.InsaneSpeed : (run ? this.RunSpeed : this.WalkSpeed);
-		base.transform.Translate(move * speed * Time.deltaTime);
+		// The character controller stops the walk at what is solid and slides it along walls.
+		this._controller.Move(base.transform.rotation * move * speed * Time.deltaTime);
 		this.Step(move.magnitude * speed * Time.deltaTime);
 		// The mouse turns the player left and right and tilts the camera up and down.
 		float look = Mathf.Lerp(this.MinLookSpeed, this.MaxLookSpeed, this._sensitivity);

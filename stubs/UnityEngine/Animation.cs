@@ -1,4 +1,4 @@
-// Stand-in for Unity: Animation with named AnimationStates played by time, and WrapMode.
+// Stand-in for Unity: Animation with named AnimationStates played by time (moving their object by a clip's offset), and WrapMode.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		internal Animation owner;
 		internal bool on;
-		float baseTime, since, _speed = 1f;
+		float baseTime, since, _speed = 1f, moved;
 
 		public string name;
 		public AnimationClip clip;
@@ -49,7 +49,16 @@ namespace UnityEngine
 			set { if (value && !on) { on = true; since = Time.time; } else if (!value) { baseTime = time; on = false; } }
 		}
 
-		internal void Start() { on = true; baseTime = 0f; since = Time.time; }
+		internal void Start() { on = true; baseTime = 0f; since = Time.time; moved = 0f; }
+
+		// Moves the object on by the part of the clip's offset played since the last sample.
+		internal void Sample(Transform t)
+		{
+			if (!on || clip == null || clip.offset == Vector3.zero) return;
+			float played = Mathf.Clamp01(length > 0f ? time / length : 1f);
+			if (played != moved) t.localPosition += clip.offset * (played - moved);
+			moved = played;
+		}
 		internal void Stop() { on = false; baseTime = 0f; }
 
 		internal AnimationState Copy(Animation newOwner)
@@ -118,6 +127,9 @@ namespace UnityEngine
 		public void Stop() { foreach (AnimationState s in states) s.Stop(); }
 
 		internal override void OnEngineStart() { if (playAutomatically && enabled) Play(); }
+
+		// Called by the engine once a frame, after the scripts' Update and coroutines.
+		internal void Sample() { if (Running) foreach (AnimationState s in states) s.Sample(transform); }
 
 		// Clones get their own states (same clips and settings, not playing).
 		internal override void OnCloned(Object original, Func<Object, Object> map)

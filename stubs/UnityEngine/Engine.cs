@@ -207,6 +207,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			RunRoutines();
 			RunInvokes();
+			foreach (var anim in Live<Animation>()) if (!anim.destroyed) anim.Sample();
 			Broadcast("LateUpdate");
 			GUI.BeginFrame();
 			Broadcast("OnGUI");

@@ -1,4 +1,5 @@
-// Stand-in for Unity: colliders (box, sphere, capsule), RaycastHit, and Physics (raycasts, overlap tests, trigger messages).
+// Stand-in for Unity: colliders (box, sphere, capsule), CharacterController, RaycastHit, and Physics (raycasts, overlap tests,
+// trigger messages, a capsule's slide along solid colliders).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,9 +61,10 @@ namespace UnityEngine
 		public float height { get { return _height; } set { _height = value; Engine.Moves++; } }
 		public int direction { get { return _direction; } set { _direction = value; Engine.Moves++; } } // 0 = x, 1 = y, 2 = z (local axis)
 
-		internal override bool GetShape(out Shape s)
+		internal override bool GetShape(out Shape s) { s = CapsuleShape(transform, center, radius, height, direction); return true; }
+
+		internal static Shape CapsuleShape(Transform t, Vector3 center, float radius, float height, int direction)
 		{
-			Transform t = transform;
 			Vector3 ls = t.lossyScale;
 			int d = Math.Clamp(direction, 0, 2);
 			Vector3 axis = new Vector3(d == 0 ? 1 : 0, d == 1 ? 1 : 0, d == 2 ? 1 : 0);
@@ -71,8 +73,24 @@ namespace UnityEngine
 			float r = Math.Abs(radius) * across;
 			float half = Math.Max(0f, Math.Abs(height) * along * 0.5f - r);
 			Vector3 c = t.TransformPoint(center), w = t.rotation * axis;
-			s = Shape.Capsule(c - w * half, c + w * half, r);
-			return true;
+			return Shape.Capsule(c - w * half, c + w * half, r);
+		}
+	}
+
+	// An upright capsule that Move carries, stopped by solid colliders and sliding along them.
+	public class CharacterController : Collider
+	{
+		float _radius = 0.5f, _height = 2f;
+		public float radius { get { return _radius; } set { _radius = value; Engine.Moves++; } }
+		public float height { get { return _height; } set { _height = value; Engine.Moves++; } }
+
+		internal override bool GetShape(out Shape s) { s = CapsuleCollider.CapsuleShape(transform, Vector3.zero, radius, height, 1); return true; }
+
+		// Moves by a world-space motion as far as the solid colliders on the way let it.
+		public void Move(Vector3 motion)
+		{
+			GetShape(out Shape body);
+			transform.position += Physics.Slide(this, body, motion);
 		}
 	}
 
@@ -113,14 +131,20 @@ namespace UnityEngine
 		// Box-local coordinates of a world point.
 		Vector3 Local(Vector3 p) { Vector3 d = p - c; return new Vector3(Vector3.Dot(d, ax), Vector3.Dot(d, ay), Vector3.Dot(d, az)); }
 
-		// Distance from a point to the shape (0 inside).
-		public float Distance(Vector3 p)
+		// The point of the shape nearest a point (the point itself inside).
+		public Vector3 Closest(Vector3 p)
 		{
-			if (!box) return Math.Max(0f, Vector3.Distance(p, ClosestOnSegment(a, b, p)) - r);
+			if (!box)
+			{
+				Vector3 s = ClosestOnSegment(a, b, p), d = p - s;
+				return d.sqrMagnitude <= r * r ? p : s + d.normalized * r;
+			}
 			Vector3 l = Local(p);
-			float dx = Math.Max(Math.Abs(l.x) - h.x, 0f), dy = Math.Max(Math.Abs(l.y) - h.y, 0f), dz = Math.Max(Math.Abs(l.z) - h.z, 0f);
-			return (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
+			return c + ax * Math.Clamp(l.x, -h.x, h.x) + ay * Math.Clamp(l.y, -h.y, h.y) + az * Math.Clamp(l.z, -h.z, h.z);
 		}
+
+		// Distance from a point to the shape (0 inside).
+		public float Distance(Vector3 p) => Vector3.Distance(p, Closest(p));
 
 		public bool Contains(Vector3 p)
 		{
@@ -137,18 +161,31 @@ namespace UnityEngine
 			return a + ab * Math.Clamp(Vector3.Dot(p - a, ab) / len2, 0f, 1f);
 		}
 
-		// Smallest distance from the segment a-b to the shape: the distance is convex along the
+		// The point of the segment sa-sb nearest the shape: the distance is convex along the
 		// segment, so a ternary search finds its minimum.
-		public float SegmentDistance(Vector3 sa, Vector3 sb)
+		public Vector3 NearestOnSegment(Vector3 sa, Vector3 sb)
 		{
-			if ((sb - sa).sqrMagnitude < 1e-12f) return Distance(sa);
+			if ((sb - sa).sqrMagnitude < 1e-12f) return sa;
 			float lo = 0f, hi = 1f;
 			for (int i = 0; i < 50 && hi - lo > 1e-6f; i++)
 			{
 				float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
 				if (Distance(sa + (sb - sa) * m1) <= Distance(sa + (sb - sa) * m2)) hi = m2; else lo = m1;
 			}
-			return Math.Min(Distance(sa + (sb - sa) * ((lo + hi) * 0.5f)), Math.Min(Distance(sa), Distance(sb)));
+			Vector3 mid = sa + (sb - sa) * ((lo + hi) * 0.5f);
+			float dm = Distance(mid), da = Distance(sa), db = Distance(sb);
+			return dm <= da && dm <= db ? mid : (da <= db ? sa : sb);
+		}
+
+		public float SegmentDistance(Vector3 sa, Vector3 sb) => Distance(NearestOnSegment(sa, sb));
+
+		// How far a capsule must move to leave the shape: away from the shape's point nearest its axis (nothing
+		// when its axis is already inside).
+		public Vector3 PushOut(Shape capsule)
+		{
+			Vector3 p = NearestOnSegment(capsule.a, capsule.b), d = p - Closest(p);
+			float dist = d.magnitude;
+			return dist < 1e-6f ? Vector3.zero : d / dist * Math.Max(0f, capsule.r - dist);
 		}
 
 		public bool Overlaps(Shape o)
@@ -317,6 +354,29 @@ namespace UnityEngine
 			foreach (var pair in Active(layerMask))
 				if (pair.Value.Overlaps(sphere)) found.Add(pair.Key);
 			return found.ToArray();
+		}
+
+		// How much of a motion a capsule body makes: in steps of at most half its radius, each followed by pushes out
+		// of the solid colliders it then overlaps, so it stops at them and slides along them. The floor holds the
+		// body up, so the pushes go across it, never up or down.
+		internal static Vector3 Slide(Collider self, Shape body, Vector3 motion)
+		{
+			Vector3 done = Vector3.zero;
+			int steps = (int)Math.Ceiling(motion.magnitude / (body.r * 0.5f));
+			for (int i = 0; i < steps; i++)
+			{
+				done += motion / steps;
+				for (int k = 0; k < 4; k++)
+				{
+					Shape at = Shape.Capsule(body.a + done, body.b + done, body.r);
+					Vector3 push = Vector3.zero;
+					foreach (var pair in Active(AllLayers))
+						if (!pair.Key.isTrigger && !SameBody(self, pair.Key) && pair.Value.Overlaps(at)) push += Vector3.Scale(pair.Value.PushOut(at), new Vector3(1f, 0f, 1f));
+					if (push == Vector3.zero) break;
+					done += push;
+				}
+			}
+			return done;
 		}
 
 		// Trigger pairs touching at the last UpdateTriggers, in the order they were found.

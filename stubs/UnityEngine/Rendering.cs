@@ -80,6 +80,8 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
+		// What the clip moves its object by over its length (the stand-in's curve; none when zero).
+		public Vector3 offset;
 
 		public AnimationClip() { }
 		// A placeholder clip: a name and a length in seconds.
