@@ -24,7 +24,13 @@ public static class Program
 			if (line.Trim() == "quit") break;
 			if (line.Trim().Length == 0) continue;
 			Console.WriteLine("> " + line.Trim());
-			Console.WriteLine(Run(line));
+			// A value missing or unreadable is answered in a line, and the game goes on.
+			try { Console.WriteLine(Run(line)); }
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException || e is InvalidCastException)
+			{
+				bool missing = e is IndexOutOfRangeException || e is ArgumentOutOfRangeException;
+				Console.WriteLine(line.Trim().Split(' ')[0] + ": " + (missing ? "a value is missing" : e.Message));
+			}
 			foreach (var drawn in UnityEngine.GUI.Lines) Console.WriteLine("  | " + drawn);
 		}
 		return 0;

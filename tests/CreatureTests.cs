@@ -13,6 +13,9 @@ public class CreatureTests
 	static void SpawnInNextBlocks()
 	{
 		TestGame.Start(2, "Creature", "CreatureSpawn");
+		// One map, as EventTests does: a block drawn with its bars across the way can leave no anchor that keeps the
+		// player's path open, and the creature rightly stays away.
+		Random.seed = 1;
 		TestGame.Frames(2);
 		MapManager.Instance.CreatureStatus = MapManager.CreatureMode.AlertAggressive;
 		TestGame.Do("move Player 0 1 6");

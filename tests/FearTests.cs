@@ -139,6 +139,8 @@ public class FearTests
 	public void RunningOutpacesTheWalkAndLettingGoLeavesThePlayerOutOfBreath()
 	{
 		Game();
+		// Away from the map: a block drawn past the entrance may close the way, and walls stop the walk.
+		TestGame.Do("move Player 0 1 100");
 		Assert.Equal(2f, Walked(), 1);
 		TestGame.Do("hold Run");
 		Assert.Equal(4f, Walked(), 1);

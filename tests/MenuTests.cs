@@ -26,6 +26,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AMistypedValueIsAnsweredAndTheNextCommandStillRuns()
+	{
+		Start(0);
+		var output = new System.IO.StringWriter();
+		var stdout = Console.Out;
+		Console.SetOut(output);
+		Console.SetIn(new System.IO.StringReader("wait abc\naxis Vertical\nwait 6\n"));
+		try { Program.Main(new string[0]); }
+		finally { Console.SetOut(stdout); }
+		Assert.Contains("wait: The input string 'abc' was not in a correct format.", output.ToString());
+		Assert.Contains("axis: a value is missing", output.ToString());
+		Assert.Equal(5, Engine.LoadedLevel);
+	}
+
+	[Fact]
 	public void Splash_SendsAReturningPlayerToTheMenu()
 	{
 		Start(0);

@@ -179,6 +179,7 @@ public class ObjectiveTests
 		Map.areKeysPickedUp = true;
 		TestGame.Do("press Use");
 		TestGame.Do("wait 9");
+		TestGame.Do("axis Vertical 0");
 		Assert.Equal(4, Engine.LoadedLevel);
 	}
 

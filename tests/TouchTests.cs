@@ -10,9 +10,11 @@ public class TouchTests
 	static bool Shown(string line) { return GUI.Lines.Contains(line); }
 	static int Count(Func<string, bool> which) { return TestGame.Log.Count(which); }
 	// One of the game's block prefabs, placed away from the map and named as the map names it.
-	static void Place(string block, float x, float z)
+	static GameObject Place(string block, float x, float z)
 	{
-		UnityEngine.Object.Instantiate(MapManager.Instance.normalBlocks.Find(b => b.name == block), new Vector3(x, 0f, z), Quaternion.identity).name = block;
+		var placed = (GameObject)UnityEngine.Object.Instantiate(MapManager.Instance.normalBlocks.Find(b => b.name == block), new Vector3(x, 0f, z), Quaternion.identity);
+		placed.name = block;
+		return placed;
 	}
 
 	[Fact]
@@ -36,9 +38,10 @@ public class TouchTests
 	public void BarsRattleWhenFacedNeverOverAnother()
 	{
 		TestGame.Start(2);
-		Place("3wayBarred", 0f, 60f);
+		// Only the placed block's bars count: the map may draw another 3wayBarred back to back, its bars on the same spot.
+		Place("3wayBarred", 0f, 60f).transform.FindChild("BarsRattle").name = "PlacedBars";
 		TestGame.Frames(2);
-		Func<int> rattles = () => Count(l => l.StartsWith("Sound: bars") && l.EndsWith(" on BarsRattle"));
+		Func<int> rattles = () => Count(l => l.StartsWith("Sound: bars") && l.EndsWith(" on PlacedBars"));
 		TestGame.Do("move Player 0 1 58");
 		Assert.Equal(1, rattles());
 		TestGame.Do("look 0 1 57");
