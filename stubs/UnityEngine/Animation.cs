@@ -59,6 +59,7 @@ namespace UnityEngine
 			if (played != moved) t.localPosition += clip.offset * (played - moved);
 			moved = played;
 		}
+
 		internal void Stop() { on = false; baseTime = 0f; }
 
 		internal AnimationState Copy(Animation newOwner)
