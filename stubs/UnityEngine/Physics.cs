@@ -180,7 +180,7 @@ namespace UnityEngine
 		public float SegmentDistance(Vector3 sa, Vector3 sb) => Distance(NearestOnSegment(sa, sb));
 
 		// How far a capsule must move to leave the shape: away from the shape's point nearest its axis (nothing
-		// when its axis is already inside).
+		// when they do not overlap, or when its axis is already inside).
 		public Vector3 PushOut(Shape capsule)
 		{
 			Vector3 p = NearestOnSegment(capsule.a, capsule.b), d = p - Closest(p);
@@ -371,7 +371,7 @@ namespace UnityEngine
 					Shape at = Shape.Capsule(body.a + done, body.b + done, body.r);
 					Vector3 push = Vector3.zero;
 					foreach (var pair in Active(AllLayers))
-						if (!pair.Key.isTrigger && !SameBody(self, pair.Key) && pair.Value.Overlaps(at)) push += Vector3.Scale(pair.Value.PushOut(at), new Vector3(1f, 0f, 1f));
+						if (!pair.Key.isTrigger && !SameBody(self, pair.Key) && pair.Value.BoundsTouch(at)) push += Vector3.Scale(pair.Value.PushOut(at), new Vector3(1f, 0f, 1f));
 					if (push == Vector3.zero) break;
 					done += push;
 				}
