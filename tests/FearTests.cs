@@ -44,6 +44,13 @@ public class FearTests
 		Assert.Equal(90f, Camera.main.fieldOfView, 1);
 		Wait(7f);
 		Assert.InRange(Camera.main.fieldOfView, 70f, 89f);
+
+		// A chase lost while its stings still sound ends there, its volume back for the next one.
+		San.ScareCharacter(SanityManager.ScareType.Chase);
+		Wait(3.2f);
+		San.StopChasing();
+		Assert.False(Player.BeingChased);
+		Assert.Equal(AudioManager.Instance.ChaseSFX.Volume, San.audio.volume);
 	}
 
 	[Fact]
@@ -203,7 +210,10 @@ public class FearTests
 		Assert.False(Drawn("{texture blindfold") || Drawn("Press Enter to skip"));
 		Game();
 		TestGame.Do("key Return");
-		Wait(3.1f);
+		// The brightness overlay fades out as the blindfold slides off.
+		Wait(1.5f);
+		Assert.InRange(float.Parse(GUI.Lines.Single(l => l.StartsWith("{texture brightness")).Split(' ')[3].TrimEnd('}'), System.Globalization.CultureInfo.InvariantCulture), 0.3f, 0.7f);
+		Wait(1.6f);
 		Assert.False(Drawn("{texture blindfold"));
 	}
 

@@ -84,6 +84,17 @@ public class MenuTests
 		TestGame.Do("wait 6");
 		Assert.Equal(1, Engine.LoadedLevel);
 		Assert.Equal(0, Engine.ExceptionCount);
+
+		// Markers on the negative side of their axes: the handles open where a drag would read the saved values.
+		PlayerPrefs.SetFloat("_soundlevel", 0.25f);
+		PlayerPrefs.SetFloat("_sensitivity", 0.75f);
+		Engine.LoadScene(5);
+		GameObject.Find("SoundStart").transform.position = new Vector3(0f, 1f, -1f);
+		GameObject.Find("SoundEnd").transform.position = new Vector3(0f, 1f, -3f);
+		GameObject.Find("SensitivityStart").transform.position = new Vector3(-2f, -1f, -2f);
+		TestGame.Frames(1);
+		Assert.Equal(-1.5f, At("SoundSlider").z, 3);
+		Assert.Equal(1f, At("SensitivitySlider").x, 3);
 	}
 
 	[Fact]
@@ -168,6 +179,15 @@ public class MenuTests
 		Assert.Equal(new[] { 4, 0 }, new[] { PlayerPrefs.GetInt("_resolution"), PlayerPrefs.GetInt("_fullscreen") });
 		Assert.True(Screen.width == 1600 && !Screen.fullScreen);
 		Assert.True(Drawn("[Options]"));
+
+		// A saved mode the display no longer lists gives way to the desktop's, on opening and on Cancel.
+		PlayerPrefs.SetInt("_resolution", 9);
+		Engine.LoadScene(1);
+		TestGame.Do("click Options");
+		Assert.True(Drawn("1920x1080"));
+		TestGame.Do("click Cancel");
+		Assert.Equal(5, PlayerPrefs.GetInt("_resolution"));
+		Assert.False(TestGame.Logged("Exception"));
 	}
 
 	// Each button first removes the audio object the game keeps across loads.

@@ -91,8 +91,8 @@ public class TouchTests
 		var cam = Camera.main.transform;
 		var at = cam.position;
 		while (!TestGame.Logged("Scene: 1 menu")) { TestGame.Frames(1); at = cam.position; }
-		// Nineteen drags done (each eases to within 0.05 of its unit) and the twentieth begun.
-		Assert.InRange(at.x, -19f, -18f);
+		// Twenty drags done, each eased to within 0.05 of its unit.
+		Assert.InRange(at.x, -20f, -19f);
 		Assert.Equal(0.13f, at.y, 3);
 		Assert.Null(GameObject.FindGameObjectWithTag("Audio"));
 		Assert.False(TestGame.Logged("Exception"), string.Join("\n", TestGame.Log));
@@ -201,6 +201,10 @@ public class TouchTests
 		// The first thing on the line behind the bars: the rattle's trigger sphere in front of them.
 		Assert.Contains("BarsRattle", TestGame.Log);
 		Assert.Equal(180f, GameObject.Find("CreatureBarsEvent").GetComponent<Ray2Test>().angle, 3);
+		// Away from everything its ray meets nothing, and it goes on.
+		TestGame.Do("move CreatureBarsEvent 500 1 500");
+		TestGame.Frames(2);
+		Assert.False(TestGame.Logged("Exception:"));
 	}
 
 	[Fact]

@@ -58,10 +58,9 @@ public class BlindFold : MonoBehaviour
 		GUI.depth = _drawDepth;
 		
 		// If this is about the repaint the gui, draw the drawing image
-		if ((Event.current.type == EventType.Repaint) && (bfStatus == BlindFoldStatus.On))
+		if ((Event.current.type == EventType.Repaint) && (bfStatus == BlindFoldStatus.Up))
 		{
-			// The overlay alpha only changes while Update runs the Up animation; in the On state
-			// it stays at its default.
+			// The overlay is drawn while Update runs the Up animation, fading as the blindfold slides off.
 			brightnessMaterial.SetColor("_TintColor", new Color(0.5f , 0.5f , 0.5f, brightnessAlpha));
 			
 

@@ -101,9 +101,7 @@ public class CreatureSpawnManager : MonoBehaviour
 						_rayDirection = _target.position - chosenAlert.position;
 						Quaternion tmpq = Quaternion.LookRotation(_rayDirection);
 						
-						// The result is discarded because the Quaternion is passed by value, so
-						// the facing below uses the unclamped yaw.
-						ClampYAngle(tmpq);
+						ClampYAngle(ref tmpq);
 						
 						newCreatureAA.transform.localEulerAngles = new Vector3(0,tmpq.eulerAngles.y,0);
 	
@@ -181,7 +179,7 @@ public class CreatureSpawnManager : MonoBehaviour
 							_rayDirection = _target.position - chosenAnchor.position;
 							Quaternion tmpRotation = Quaternion.LookRotation(_rayDirection);
 							
-							ClampYAngle(tmpRotation);
+							ClampYAngle(ref tmpRotation);
 							
 							newCreature.transform.localEulerAngles = new Vector3(0,tmpRotation.eulerAngles.y,0);
 							
@@ -311,23 +309,23 @@ public class CreatureSpawnManager : MonoBehaviour
 	/// Snaps a yaw into 90° sectors. Exact boundaries such as 45 or 0 match no branch and are left
 	/// as they are.
 	/// </summary>
-	void ClampYAngle(Quaternion ang)
+	void ClampYAngle(ref Quaternion ang)
 	{
 		if(ang.eulerAngles.y > 315 || (ang.eulerAngles.y > 0 && ang.eulerAngles.y < 45))
 		{
-				ang = new Quaternion(ang.x,0,ang.z,ang.w);
+				ang = Quaternion.Euler(ang.eulerAngles.x,0,ang.eulerAngles.z);
 		}
 		else if(ang.eulerAngles.y > 45 && ang.eulerAngles.y < 135)
 		{
-				ang = new Quaternion(ang.x,90,ang.z,ang.w);
+				ang = Quaternion.Euler(ang.eulerAngles.x,90,ang.eulerAngles.z);
 		}
 		else if(ang.eulerAngles.y > 135 && ang.eulerAngles.y < 225)
 		{
-				ang = new Quaternion(ang.x,180,ang.z,ang.w);
+				ang = Quaternion.Euler(ang.eulerAngles.x,180,ang.eulerAngles.z);
 		}
 		else if(ang.eulerAngles.y > 225 && ang.eulerAngles.y < 315)
 		{
-				ang = new Quaternion(ang.x,270,ang.z,ang.w);
+				ang = Quaternion.Euler(ang.eulerAngles.x,270,ang.eulerAngles.z);
 		}
 	}
 }

@@ -26,7 +26,7 @@ public class DraggingCam : MonoBehaviour
             return;
 
         // After 20 one-unit drags, scene 1 loads and the object tagged "Audio" is destroyed.
-        if(_drags >= 20)
+        if(_drags > 20)
         {
             Application.LoadLevel(1);
             DestroyObject(GameObject.FindGameObjectWithTag("Audio"));

@@ -36,6 +36,10 @@ public class FadeInOut : MonoBehaviour
 
     void OnGUI()
     {
+        // OnGUI runs for every GUI event; the fade advances once a frame, on its repaint.
+        if (Event.current.type != EventType.Repaint)
+            return;
+
         // Alpha moves toward 0 on fade in or 1 on fade out, then clamps. At speed 0.3 a full fade
         // takes about 3.3 s.
         _alpha += _fadeDir * fadeSpeed * Time.deltaTime;

@@ -867,7 +867,7 @@ public class MapManager : MonoBehaviour
         return !(zeroPathRemovalsCount == listOfAnchors.Count);
     }
 
-    // Return who is blocked
+    // Return the open anchors that a path still reaches; its callers read an empty list as blocked
     public List<GameObject> FreeAnchorsAvailable(bool player)
     {
         var spawnedBlocks = new List<GameObject>(GameObject.FindGameObjectsWithTag("MapBlock"));

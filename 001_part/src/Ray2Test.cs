@@ -10,9 +10,8 @@ public class Ray2Test : MonoBehaviour {
     void Update()
     {
         _rayDirection = _target.position - transform.position;
-        // The hit result is not checked, so a miss leaves _hit empty before it is read.
-        Physics.Raycast(transform.position, _rayDirection, out _hit);
-        Debug.Log(_hit.transform.gameObject.name);
+        if (Physics.Raycast(transform.position, _rayDirection, out _hit))
+            Debug.Log(_hit.transform.gameObject.name);
         Debug.DrawRay(transform.position, _rayDirection);
         // Angle in degrees between this object's forward axis and the line to the target.
         angle = Vector3.Angle(_rayDirection, transform.forward);

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Drives the fear meter and the camera effects: vignette alpha and field of view are pushed toward
-/// targets every GUI pass, and scare, objective and faint events move the meter between levels.
+/// targets every repaint, and scare, objective and faint events move the meter between levels.
 /// </summary>
 public class SanityManager : MonoBehaviour
 {
@@ -85,8 +85,12 @@ public class SanityManager : MonoBehaviour
 	}
 	private void OnGUI()
 	{
-		// The meter creeps up by one per second of GUI time; OnGUI can run more than once per
-		// frame, so the real rate depends on how many GUI events occur.
+		// OnGUI runs for every GUI event; the effects advance once a frame, on its repaint.
+		if (Event.current.type != EventType.Repaint)
+		{
+			return;
+		}
+		// The meter creeps up by one per second.
 		this._sanityValue += Time.deltaTime;
 		if (this._player == null)
 		{
@@ -147,6 +151,9 @@ public class SanityManager : MonoBehaviour
 		DebugManager.Instance.EffectsDebug("Stopping chase effect");
 		Camera.main.GetComponent<CameraShake>().StopChaseShakeEffect();
 		base.StopCoroutine("ChaseRoutine");
+		this._audio.volume = AudioManager.Instance.ChaseSFX.Volume;
+		this._player.GetComponent<PlayerController>().BeingChased = false;
+		this.CalmDown();
 	}
 	private IEnumerator SanityTimer()
 	{

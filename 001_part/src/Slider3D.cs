@@ -93,14 +93,12 @@ public class Slider3D : MonoBehaviour {
 	{
 		if(sliderType == SliderType.Sensitivity)
 		{
-			// The span is taken as end minus the magnitude of start, which equals the true span
-			// only when start.x is zero or positive.
-			float deltaX = (endTransform.position.x - Mathf.Abs(startTransform.position.x)) * value;
+			float deltaX = (endTransform.position.x - startTransform.position.x) * value;
 			transform.position = new Vector3(startTransform.position.x + Mathf.Abs(deltaX), transform.position.y, transform.position.z);
 		}
 		else
 		{
-			float deltaZ = (endTransform.position.z - Mathf.Abs(startTransform.position.z)) * value;
+			float deltaZ = (endTransform.position.z - startTransform.position.z) * value;
 			transform.position = new Vector3(transform.position.x, transform.position.y, startTransform.position.z + deltaZ);
 		}
 	}

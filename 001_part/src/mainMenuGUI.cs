@@ -44,14 +44,14 @@ public class mainMenuGUI : MonoBehaviour {
 		_instructionsMenu = false;
 		_resIndex = 0;
 		
-		if (PlayerPrefs.HasKey("_resolution"))
+		if (PlayerPrefs.HasKey("_resolution") && PlayerPrefs.GetInt("_resolution") >= 0 && PlayerPrefs.GetInt("_resolution") < Screen.resolutions.Length)
 		{
 			_resIndex = PlayerPrefs.GetInt("_resolution");
 		}
 		else
 		{
-			// Without a saved index, the entry matching the current desktop resolution is used, or
-			// 0 if none matches.
+			// Without a saved index in the current list, the entry matching the current desktop
+			// resolution is used, or 0 if none matches.
 			for (int n = 0; n < Screen.resolutions.Length; n++)
 			{
 				if (Screen.resolutions[n].Equals(Screen.currentResolution))
@@ -69,7 +69,6 @@ public class mainMenuGUI : MonoBehaviour {
 		else
 			_fullscreen = Screen.fullScreen;
 		
-		// A saved index outside the current resolution list would throw here.
 		Screen.SetResolution(Screen.resolutions[_resIndex].width, Screen.resolutions[_resIndex].height, _fullscreen);
 	}
 	
@@ -210,7 +209,7 @@ public class mainMenuGUI : MonoBehaviour {
 					PlayerPrefs.SetFloat("_soundlevel", _currentSoundLevel);
 					
 					//Resolution
-					if (PlayerPrefs.HasKey("_resolution"))
+					if (PlayerPrefs.HasKey("_resolution") && PlayerPrefs.GetInt("_resolution") >= 0 && PlayerPrefs.GetInt("_resolution") < Screen.resolutions.Length)
 					{
 						_resIndex = PlayerPrefs.GetInt("_resolution");
 						
@@ -227,6 +226,7 @@ public class mainMenuGUI : MonoBehaviour {
 						{
 							if (Screen.resolutions[n].Equals(Screen.currentResolution))
 							{
+								_resIndex = n;
 								PlayerPrefs.SetInt("_resolution", n);
 								break;
 							}
@@ -244,7 +244,10 @@ public class mainMenuGUI : MonoBehaviour {
 						}
 					}
 					else
+					{
+						_fullscreen = Screen.fullScreen;
 						PlayerPrefs.SetInt("_fullscreen", Screen.fullScreen ? 1 : 0);
+					}
 					
 					_optionsMenu = false;
 				}

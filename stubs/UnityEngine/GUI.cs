@@ -91,10 +91,10 @@ namespace UnityEngine
 			return value;
 		}
 
-		internal static void AddTexture(Texture image, string part = "")
+		internal static void AddTexture(Texture image, string part = "", float? alpha = null)
 		{
 			if (image == null) return;
-			building.Add("{texture " + image.name + part + " alpha " + color.a.ToString("F2", CultureInfo.InvariantCulture) + "}");
+			building.Add("{texture " + image.name + part + " alpha " + (alpha ?? color.a).ToString("F2", CultureInfo.InvariantCulture) + "}");
 		}
 
 		public static bool Button(Rect position, string text) => AddButton(text);
@@ -130,7 +130,8 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat = null) => GUI.AddTexture(texture);
+		// Drawn through a material, a texture shows the alpha of that material's tint.
+		public static void DrawTexture(Rect screenRect, Texture texture, Material mat = null) => GUI.AddTexture(texture, "", mat?.GetColor("_TintColor").a);
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat = null) => GUI.AddTexture(texture);
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Color color, Material mat = null) => GUI.AddTexture(texture);
 	}
