@@ -44,7 +44,7 @@ public class mainMenuGUI : MonoBehaviour {
 		_instructionsMenu = false;
 		_resIndex = 0;
 		
-		if (PlayerPrefs.HasKey("_resolution") && PlayerPrefs.GetInt("_resolution") >= 0 && PlayerPrefs.GetInt("_resolution") < Screen.resolutions.Length)
+		if (SavedResolutionListed())
 		{
 			_resIndex = PlayerPrefs.GetInt("_resolution");
 		}
@@ -209,7 +209,7 @@ public class mainMenuGUI : MonoBehaviour {
 					PlayerPrefs.SetFloat("_soundlevel", _currentSoundLevel);
 					
 					//Resolution
-					if (PlayerPrefs.HasKey("_resolution") && PlayerPrefs.GetInt("_resolution") >= 0 && PlayerPrefs.GetInt("_resolution") < Screen.resolutions.Length)
+					if (SavedResolutionListed())
 					{
 						_resIndex = PlayerPrefs.GetInt("_resolution");
 						
@@ -313,5 +313,11 @@ public class mainMenuGUI : MonoBehaviour {
 			GUI.Label(new Rect(Screen.width * 0.5f - 70, Screen.height - 55, 140, 35), (_percentLoaded * 100) + "%");
 			GUI.Box(new Rect(0, Screen.height - 20, Screen.width * _percentLoaded, 15), string.Empty);
 		}
+	}
+	
+	// A saved resolution index counts only while the display still lists it.
+	private bool SavedResolutionListed () {
+		int saved = PlayerPrefs.GetInt("_resolution");
+		return PlayerPrefs.HasKey("_resolution") && saved >= 0 && saved < Screen.resolutions.Length;
 	}
 }
