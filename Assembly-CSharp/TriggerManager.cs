@@ -39,7 +39,7 @@ public class TriggerManager : MonoBehaviour
 	{
 		// An inactive block whose anchors are all connected is destroyed; any empty anchor keeps
 		// it alive.
-		if (this._active || Enumerable.Count<BlockAnchor>(this.blockAnchores, (BlockAnchor x) => x.connectedBlock != null) != this.blockAnchores.Count)
+		if (this._active || this.blockAnchores.Count(x => x.connectedBlock != null) != this.blockAnchores.Count)
 		{
 			return;
 		}
@@ -60,11 +60,11 @@ public class TriggerManager : MonoBehaviour
 				if (this.blockAnchores[i].connectedBlock == null)
 				{
 					DebugManager.Instance.BlockTriggerDebug("\tFound anchor with no block attached", this.blockAnchores[i].transform);
-					Collider[] source = Physics.OverlapSphere(this.blockAnchores[i].transform.position, 0.3f);
+					Collider[] colliders = Physics.OverlapSphere(this.blockAnchores[i].transform.position, 0.3f);
 					// Two or more terrain colliders within 0.3 of the anchor mean the space is
 					// taken, so a wall closes it instead of a block.
-					int num = Enumerable.Count<Collider>(source, (Collider t) => t.tag == "Terrain");
-					if (num < 2 && base.transform.parent.gameObject.name != "exitRoom" && base.transform.parent.gameObject.name != "deadEnd")
+					int terrainColliders = colliders.Count(t => t.tag == "Terrain");
+					if (terrainColliders < 2 && base.transform.parent.gameObject.name != "exitRoom" && base.transform.parent.gameObject.name != "deadEnd")
 					{
 						DebugManager.Instance.BlockTriggerDebug("\tSpawning new block on this anchor");
 						this.SpawnBlock(i);
@@ -99,16 +99,16 @@ public class TriggerManager : MonoBehaviour
 	}
 	private void SpawnWall(int i)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(MapManager.Instance.ErrorWall, this.blockAnchores[i].transform.position, this.blockAnchores[i].transform.rotation) as GameObject;
-		gameObject.name = "wallError";
-		this.blockAnchores[i].connectedBlock = gameObject;
-		DebugManager.Instance.BlockTriggerDebugError("\tThere are too many terrain colliders near this anchor, spawning wall fix", gameObject);
+		GameObject wall = UnityEngine.Object.Instantiate(MapManager.Instance.ErrorWall, this.blockAnchores[i].transform.position, this.blockAnchores[i].transform.rotation) as GameObject;
+		wall.name = "wallError";
+		this.blockAnchores[i].connectedBlock = wall;
+		DebugManager.Instance.BlockTriggerDebugError("\tThere are too many terrain colliders near this anchor, spawning wall fix", wall);
 	}
 	private void SpawnBlock(int i)
 	{
-		// If no anchor of this block is Normal, the new block is requested with anchor type 2
+		// If no anchor of this block is Normal, the new block is requested with a Mixed anchor
 		// rather than this anchor's own type.
-		GameObject randomPrefab = MapManager.Instance.GetRandomPrefab((BlockAnchorType)((!Enumerable.All<BlockAnchor>(this.blockAnchores, (BlockAnchor x) => x.type != BlockAnchorType.Normal)) ? ((int)this.blockAnchores[i].type) : 2), this.blockAnchores[i].transform);
+		GameObject randomPrefab = MapManager.Instance.GetRandomPrefab(!this.blockAnchores.All(x => x.type != BlockAnchorType.Normal) ? this.blockAnchores[i].type : BlockAnchorType.Mixed, this.blockAnchores[i].transform);
 		Transform anchor;
 		if (randomPrefab.name == "deadEnd" || randomPrefab.name == "exitRoom")
 		{
@@ -133,18 +133,18 @@ public class TriggerManager : MonoBehaviour
 			signedAngle = 180f;
 		}
 		Quaternion rot = Quaternion.AngleAxis(signedAngle, Vector3.up);
-		GameObject gameObject = UnityEngine.Object.Instantiate(randomPrefab, this.blockAnchores[i].transform.position, rot) as GameObject;
+		GameObject block = UnityEngine.Object.Instantiate(randomPrefab, this.blockAnchores[i].transform.position, rot) as GameObject;
 		// Shifts the block so its chosen anchor lands on this anchor, using the anchor's world
 		// position read from the prefab.
-		gameObject.transform.Translate(-anchor.position);
-		gameObject.name = randomPrefab.name;
-		this.blockAnchores[i].connectedBlock = gameObject;
+		block.transform.Translate(-anchor.position);
+		block.name = randomPrefab.name;
+		this.blockAnchores[i].connectedBlock = block;
 		DebugManager.Instance.BlockTriggerDebug("\tSetting this block anchor connected block to the new spawned block");
 		if (randomPrefab.name != "deadEnd" && randomPrefab.name != "exitRoom")
 		{
-			TriggerManager component = gameObject.transform.FindChild("Trigger").GetComponent<TriggerManager>();
+			TriggerManager trigger = block.transform.FindChild("Trigger").GetComponent<TriggerManager>();
 			// Links the new block back to this one so it is not treated as empty and spawned over.
-			component.SetAnchorStat(anchor, base.transform.parent.gameObject);
+			trigger.SetAnchorStat(anchor, base.transform.parent.gameObject);
 			DebugManager.Instance.BlockTriggerDebug("\tSetting this block as the connected block of the anchor on the new spawned block");
 		}
 	}
@@ -152,14 +152,14 @@ public class TriggerManager : MonoBehaviour
 	{
 		Vector3 a = rotationA * Vector3.forward;
 		Vector3 b = rotationB * Vector3.forward;
-		// Heading in degrees around the vertical axis; the constant converts radians to degrees.
-		float current = Mathf.Atan2(a.x, a.z) * 57.29578f;
-		return Mathf.DeltaAngle(current, Mathf.Atan2(b.x, b.z) * 57.29578f);
+		// Heading in degrees around the vertical axis.
+		float current = Mathf.Atan2(a.x, a.z) * Mathf.Rad2Deg;
+		return Mathf.DeltaAngle(current, Mathf.Atan2(b.x, b.z) * Mathf.Rad2Deg);
 	}
 	public void SetAnchorStat(Transform aT, GameObject obj)
 	{
 		// Matches by anchor name; names must be unique within a block or SingleOrDefault throws.
-		BlockAnchor blockAnchor = Enumerable.SingleOrDefault<BlockAnchor>(this.blockAnchores, (BlockAnchor x) => x.transform.name == aT.name);
+		BlockAnchor blockAnchor = this.blockAnchores.SingleOrDefault(x => x.transform.name == aT.name);
 		if (blockAnchor != null)
 		{
 			blockAnchor.connectedBlock = obj;
@@ -171,16 +171,16 @@ public class TriggerManager : MonoBehaviour
 	}
 	private IEnumerator TriggerExit()
 	{
-		yield return new WaitForSeconds((float)this.despawnDelay);
+		yield return new WaitForSeconds(this.despawnDelay);
 		DebugManager.Instance.BlockTriggerDebug("Despawning all blocks attached to this block which aren't active");
-		foreach (GameObject current in from block in Enumerable.Select<BlockAnchor, GameObject>(this.blockAnchores, (BlockAnchor t) => t.connectedBlock)
+		foreach (GameObject current in from block in this.blockAnchores.Select(t => t.connectedBlock)
 		where block != null
 		select block)
 		{
 			if (current.transform.FindChild("Trigger") != null && current.transform.FindChild("Trigger").GetComponent<TriggerManager>() != null)
 			{
-				TriggerManager component = current.transform.FindChild("Trigger").GetComponent<TriggerManager>();
-				if (!component._active)
+				TriggerManager trigger = current.transform.FindChild("Trigger").GetComponent<TriggerManager>();
+				if (!trigger._active)
 				{
 					DebugManager.Instance.BlockTriggerDebug("\tFound non-connected block, despawning it");
 					MapManager.Instance.RemoveBlock(current.name);
@@ -203,11 +203,10 @@ public class TriggerManager : MonoBehaviour
 		// Cleared only after the delay, so Update may then destroy this block if nothing else
 		// keeps it.
 		this._active = false;
-		yield break;
 	}
 	public Transform GetRandomAnchor(BlockAnchorType type)
 	{
-		List<BlockAnchor> list = Enumerable.ToList<BlockAnchor>(Enumerable.Where<BlockAnchor>(this.blockAnchores, (BlockAnchor x) => x.type == type));
+		List<BlockAnchor> list = this.blockAnchores.Where(x => x.type == type).ToList();
 		// Throws if no anchor has the requested type.
 		return list[UnityEngine.Random.Range(0, list.Count)].transform;
 	}
