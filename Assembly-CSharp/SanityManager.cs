@@ -12,8 +12,7 @@ public class SanityManager : MonoBehaviour
 	public enum SanityLevel
 	{
 		/// <summary>
-		/// Enum values are the meter thresholds; ScareCharacter uses the same numbers as literals,
-		/// so changing one here without the other splits the two apart.
+		/// Enum values are the meter thresholds that ScareCharacter and Faint snap the meter to.
 		/// </summary>
 		Sane = 1,
 		Scared = 150,
@@ -34,7 +33,7 @@ public class SanityManager : MonoBehaviour
 	}
 	private static SanityManager instance;
 	[SerializeField]
-	private SanityManager.SanityLevel _sanityLevel;
+	private SanityLevel _sanityLevel;
 	public Texture2D vignetteTexture;
 	private int _drawDepth = -1000;
 	private float _effectSpeed = 0.5f;
@@ -55,10 +54,10 @@ public class SanityManager : MonoBehaviour
 	{
 		get
 		{
-			return SanityManager.instance;
+			return instance;
 		}
 	}
-	public SanityManager.SanityLevel CharacterSanityLevel
+	public SanityLevel CharacterSanityLevel
 	{
 		get
 		{
@@ -71,13 +70,13 @@ public class SanityManager : MonoBehaviour
 	}
 	private void Awake()
 	{
-		SanityManager.instance = this;
+		instance = this;
 	}
 	private void Start()
 	{
 		this._player = GameObject.FindGameObjectWithTag("Player").transform;
 		this._alpha = 0.1f;
-		this._sanityLevel = SanityManager.SanityLevel.Sane;
+		this._sanityLevel = SanityLevel.Sane;
 		this._audio = base.audio;
 		this._audio.clip = AudioManager.Instance.ChaseSFX.Clip;
 		this._audio.volume = AudioManager.Instance.ChaseSFX.Volume;
@@ -112,10 +111,10 @@ public class SanityManager : MonoBehaviour
 		// FOV moves 40 times faster than alpha: at the scared speed 0.6 that is 24 degrees per
 		// second, clamped to the level's range.
 		base.camera.fieldOfView += this._fadeDirFOV * this._effectSpeed * 40f * Time.deltaTime;
-		base.camera.fieldOfView = Mathf.Clamp(base.camera.fieldOfView, (float)this._minCameraFov, (float)this._curMaxFov);
+		base.camera.fieldOfView = Mathf.Clamp(base.camera.fieldOfView, this._minCameraFov, this._curMaxFov);
 		GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, this._alpha);
 		GUI.depth = this._drawDepth;
-		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.vignetteTexture);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.vignetteTexture);
 	}
 	private void CalmDown()
 	{
@@ -159,21 +158,18 @@ public class SanityManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(8f);
 		this.CalmDown();
-		yield break;
 	}
 	private IEnumerator ChaseRoutine()
 	{
 		// Four stings two seconds apart, with volume falling to 1, 2/3, 1/2 and 2/5 of the start
 		// value and shake strength alternating 3 and 1.5; volume is restored afterwards.
 		float initVolume = this._audio.volume;
-		int num;
-		for (int i = 0; i < 4; i = num + 1)
+		for (int i = 0; i < 4; i++)
 		{
-			Camera.main.GetComponent<CameraShake>().ChaseShake(3f / (float)(i % 2 + 1), 3f);
-			this._audio.volume = initVolume / ((float)i / 2f + 1f);
+			Camera.main.GetComponent<CameraShake>().ChaseShake(3f / (i % 2 + 1), 3f);
+			this._audio.volume = initVolume / (i / 2f + 1f);
 			this._audio.PlayOneShot(this._audio.clip);
 			yield return new WaitForSeconds(2f);
-			num = i;
 		}
 		this._audio.volume = initVolume;
 		if (this._player)
@@ -182,69 +178,67 @@ public class SanityManager : MonoBehaviour
 		}
 		DebugManager.Instance.PlayerDebug("Setting being chased to false");
 		this.CalmDown();
-		yield break;
 	}
 	private IEnumerator ChaseTimer(float sec)
 	{
 		yield return new WaitForSeconds(sec);
 		this.CharacterStressed(true, this._maxCameraFov, this._defaultScaredSpeed);
-		yield break;
 	}
-	public void ScareCharacter(SanityManager.ScareType sT)
+	public void ScareCharacter(ScareType sT)
 	{
 		DebugManager.Instance.SanityDebug("Increase sanity with scare of type: " + sT);
 		// Enum value is the amount added, e.g. a Strong scare adds 50.
-		this._sanityValue += (float)((int)sT);
+		this._sanityValue += (int)sT;
 		DebugManager.Instance.SanityDebug("\tSanity is now at " + this._sanityValue);
 		// Each check needs the previous level, so one scare climbs at most one level even when the
 		// value passes several thresholds; the value is then snapped to the new threshold.
-		if (this._sanityValue >= 900f && this._sanityLevel == SanityManager.SanityLevel.Terrified)
+		if (this._sanityValue >= (int)SanityLevel.Insane && this._sanityLevel == SanityLevel.Terrified)
 		{
 			GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().GoInsane();
 			base.camera.GetComponent<CameraShake>().InsaneShake(0.2f);
 			this._minCameraFov = 100;
 			this._maxCameraFov = 130;
-			this._sanityValue = 900f;
-			this._sanityLevel = SanityManager.SanityLevel.Insane;
+			this._sanityValue = (int)SanityLevel.Insane;
+			this._sanityLevel = SanityLevel.Insane;
 			DebugManager.Instance.SanityDebug("\tSanity reached level of " + this._sanityLevel);
 			this._minAlpha = 0.75f;
 			DebugManager.Instance.EffectsDebug("Changing camera FOV and vignette effect to " + this._sanityLevel + " level");
-			AudioManager.Instance.ChangeAmbientSound(SanityManager.SanityLevel.Insane);
+			AudioManager.Instance.ChangeAmbientSound(SanityLevel.Insane);
 		}
-		else if (this._sanityValue >= 500f && this._sanityLevel == SanityManager.SanityLevel.Scared)
+		else if (this._sanityValue >= (int)SanityLevel.Terrified && this._sanityLevel == SanityLevel.Scared)
 		{
 			this._minCameraFov = 85;
 			this._maxCameraFov = 115;
-			this._sanityValue = 500f;
-			this._sanityLevel = SanityManager.SanityLevel.Terrified;
+			this._sanityValue = (int)SanityLevel.Terrified;
+			this._sanityLevel = SanityLevel.Terrified;
 			DebugManager.Instance.SanityDebug("\tSanity reached level of " + this._sanityLevel);
 			this._minAlpha = 0.5f;
 			DebugManager.Instance.EffectsDebug("Changing camera FOV and vignette effect to " + this._sanityLevel + " level");
-			AudioManager.Instance.ChangeAmbientSound(SanityManager.SanityLevel.Terrified);
+			AudioManager.Instance.ChangeAmbientSound(SanityLevel.Terrified);
 		}
-		else if (this._sanityValue >= 150f && this._sanityLevel == SanityManager.SanityLevel.Sane)
+		else if (this._sanityValue >= (int)SanityLevel.Scared && this._sanityLevel == SanityLevel.Sane)
 		{
 			this._minCameraFov = 70;
 			this._maxCameraFov = 100;
-			this._sanityValue = 150f;
-			this._sanityLevel = SanityManager.SanityLevel.Scared;
+			this._sanityValue = (int)SanityLevel.Scared;
+			this._sanityLevel = SanityLevel.Scared;
 			DebugManager.Instance.SanityDebug("\tSanity reached level of " + this._sanityLevel);
 			this._minAlpha = 0.25f;
 			DebugManager.Instance.EffectsDebug("Changing camera FOV and vignette effect to " + this._sanityLevel + " level");
-			AudioManager.Instance.ChangeAmbientSound(SanityManager.SanityLevel.Scared);
+			AudioManager.Instance.ChangeAmbientSound(SanityLevel.Scared);
 		}
 		switch (sT)
 		{
-		case SanityManager.ScareType.Weak:
+		case ScareType.Weak:
 			// FOV ceilings are taken from the max FOV just set above, so a scare that raised the
 			// level already uses the new range.
 			this.CharacterStressed(false, this._maxCameraFov - 20, 10f);
 			break;
-		case SanityManager.ScareType.Strong:
+		case ScareType.Strong:
 			BreathManager.Instance.PlayBreath(BreathType.Frighten);
 			this.CharacterStressed(false, this._maxCameraFov - 10, this._defaultScaredSpeed);
 			break;
-		case SanityManager.ScareType.Chase:
+		case ScareType.Chase:
 			DebugManager.Instance.PlayerDebug("Setting being chased variable to true");
 			GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().BeingChased = true;
 			// The chase effect starts one second later, always at the full max FOV.
@@ -256,32 +250,26 @@ public class SanityManager : MonoBehaviour
 	{
 		// Fainting always returns to Scared with its threshold value and ranges, whatever the
 		// level was.
-		this._sanityLevel = SanityManager.SanityLevel.Scared;
-		this._sanityValue = 150f;
+		this._sanityLevel = SanityLevel.Scared;
+		this._sanityValue = (int)SanityLevel.Scared;
 		GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().StopSlowCamera();
 		base.camera.GetComponent<CameraShake>().StopInsaneShakeEffect();
 		this._minAlpha = 0.25f;
 		this._minCameraFov = 70;
 		this._maxCameraFov = 100;
-		AudioManager.Instance.ChangeAmbientSound(SanityManager.SanityLevel.Scared);
+		AudioManager.Instance.ChangeAmbientSound(SanityLevel.Scared);
 	}
-	public void ObjectiveDone(SanityManager.ObjectiveType objType)
+	public void ObjectiveDone(ObjectiveType objType)
 	{
 		// No lower bound, so the meter can go below zero.
-		this._sanityValue -= (float)((int)objType);
-		DebugManager.Instance.SanityDebug(string.Concat(new object[]
-		{
-			"Decreasing sanity level by ",
-			(int)objType,
-			" now:",
-			this._sanityValue
-		}));
+		this._sanityValue -= (int)objType;
+		DebugManager.Instance.SanityDebug("Decreasing sanity level by " + (int)objType + " now:" + this._sanityValue);
 	}
 	public void IncreaseSanityLevel()
 	{
 		// The large jump guarantees the next threshold check passes, so this climbs exactly one
 		// level.
 		this._sanityValue += 1000f;
-		this.ScareCharacter(SanityManager.ScareType.Weak);
+		this.ScareCharacter(ScareType.Weak);
 	}
 }
