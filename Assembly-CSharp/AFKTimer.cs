@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -34,7 +33,6 @@ public class AFKTimer : MonoBehaviour
 		// pause the game.
 		yield return new WaitForSeconds(5f);
 		this._active = true;
-		yield break;
 	}
 	private void OnGUI()
 	{
@@ -44,35 +42,33 @@ public class AFKTimer : MonoBehaviour
 		}
 		GUI.skin = this.SkinGUI;
 		// Stopwatch is used because timeScale is 0 while paused and game time does not advance.
-		float f = Mathf.Ceil(this._maxTime - (float)this.stopwatch.ElapsedMilliseconds / 1000f);
-		GUI.DrawTexture(new Rect(0f, (float)Screen.height * 0.5f - 100f, (float)Screen.width, 200f), this.BackgroundImage);
-		GUILayout.BeginArea(new Rect((float)Screen.width * 0.5f - 150f, (float)Screen.height * 0.5f - 80f, 300f, 200f));
-		GUILayout.BeginVertical(new GUILayoutOption[0]);
-		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+		float secondsLeft = Mathf.Ceil(this._maxTime - this.stopwatch.ElapsedMilliseconds / 1000f);
+		GUI.DrawTexture(new Rect(0f, Screen.height * 0.5f - 100f, Screen.width, 200f), this.BackgroundImage);
+		GUILayout.BeginArea(new Rect(Screen.width * 0.5f - 150f, Screen.height * 0.5f - 80f, 300f, 200f));
+		GUILayout.BeginVertical();
+		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
-		GUILayout.Label("Warning", "TitlePause", new GUILayoutOption[0]);
-		GUILayout.FlexibleSpace();
-		GUILayout.EndHorizontal();
-		GUILayout.Space(10f);
-		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-		GUILayout.FlexibleSpace();
-		string str = "Not retuning to the game in ";
-		float f2 = Mathf.Ceil(f);
-		GUILayout.Label(str + ((f2 <= 0f) ? 0f : f2) + " sec will take you to the Main Menu automatically", "LabelPause", new GUILayoutOption[0]);
+		GUILayout.Label("Warning", "TitlePause");
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 		GUILayout.Space(10f);
-		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
-		if (GUILayout.Button("<", "ButtonPause", new GUILayoutOption[0]))
+		GUILayout.Label("Not retuning to the game in " + ((secondsLeft <= 0f) ? 0f : secondsLeft) + " sec will take you to the Main Menu automatically", "LabelPause");
+		GUILayout.FlexibleSpace();
+		GUILayout.EndHorizontal();
+		GUILayout.Space(10f);
+		GUILayout.BeginHorizontal();
+		GUILayout.FlexibleSpace();
+		if (GUILayout.Button("<", "ButtonPause"))
 		{
 			QualitySettings.DecreaseLevel();
 			this._qualitySettingsText = QualitySettings.names[QualitySettings.GetQualityLevel()];
 		}
 		GUILayout.Space(20f);
-		GUILayout.Label(this._qualitySettingsText, "TitlePause", new GUILayoutOption[0]);
+		GUILayout.Label(this._qualitySettingsText, "TitlePause");
 		GUILayout.Space(20f);
-		if (GUILayout.Button(">", "ButtonPause", new GUILayoutOption[0]))
+		if (GUILayout.Button(">", "ButtonPause"))
 		{
 			QualitySettings.IncreaseLevel();
 			this._qualitySettingsText = QualitySettings.names[QualitySettings.GetQualityLevel()];
@@ -80,9 +76,9 @@ public class AFKTimer : MonoBehaviour
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 		GUILayout.Space(20f);
-		GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
-		if (GUILayout.Button("Main Menu", "ButtonPause", new GUILayoutOption[0]))
+		if (GUILayout.Button("Main Menu", "ButtonPause"))
 		{
 			// Restores timeScale before leaving, otherwise the menu scene would load frozen.
 			Time.timeScale = 1f;
@@ -98,7 +94,7 @@ public class AFKTimer : MonoBehaviour
 	{
 		// Integer division truncates seconds, so the menu loads once a full second past the max
 		// time has elapsed, 16 seconds for 15.
-		if (this._counting && this._maxTime - (float)(this.stopwatch.ElapsedMilliseconds / 1000L) < 0f)
+		if (this._counting && this._maxTime - this.stopwatch.ElapsedMilliseconds / 1000L < 0f)
 		{
 			Time.timeScale = 1f;
 			UnityEngine.Object.DestroyObject(GameObject.FindGameObjectWithTag("Audio"));
