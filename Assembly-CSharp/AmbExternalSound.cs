@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -33,8 +32,7 @@ public class AmbExternalSound : MonoBehaviour
 			t += Time.deltaTime / this.FadeTime;
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
-		yield break;
+		Object.Destroy(base.gameObject);
 	}
 	private IEnumerator FadeInSound()
 	{
@@ -47,7 +45,6 @@ public class AmbExternalSound : MonoBehaviour
 			yield return null;
 		}
 		this._audio.volume = this.MaxVolume;
-		yield break;
 	}
 	private void Loop()
 	{
@@ -57,17 +54,17 @@ public class AmbExternalSound : MonoBehaviour
 			return;
 		}
 		base.StartCoroutine("FadeOutSound");
-		GameObject gameObject = new GameObject(base.gameObject.name);
-		gameObject.transform.parent = base.transform.parent;
-		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
-		audioSource.clip = this._audio.clip;
+		GameObject copy = new GameObject(base.gameObject.name);
+		copy.transform.parent = base.transform.parent;
+		AudioSource source = copy.AddComponent<AudioSource>();
+		source.clip = this._audio.clip;
 		// Starts silent so its own Start fades it in from zero.
-		audioSource.volume = 0f;
-		audioSource.loop = false;
-		audioSource.playOnAwake = false;
-		audioSource.pitch = AudioManager.Instance.BasePitchRandom.GetRandom();
-		AmbExternalSound ambExternalSound = gameObject.AddComponent<AmbExternalSound>();
-		ambExternalSound.FadeTime = this.FadeTime;
-		ambExternalSound.MaxVolume = AudioManager.Instance.BaseVolumeRandom.GetRandom();
+		source.volume = 0f;
+		source.loop = false;
+		source.playOnAwake = false;
+		source.pitch = AudioManager.Instance.BasePitchRandom.GetRandom();
+		AmbExternalSound sound = copy.AddComponent<AmbExternalSound>();
+		sound.FadeTime = this.FadeTime;
+		sound.MaxVolume = AudioManager.Instance.BaseVolumeRandom.GetRandom();
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,14 +9,14 @@ public class AudioSourceTTL : MonoBehaviour
 	public List<AudioClip> sounds;
 	private void Start()
 	{
-		base.audio.clip = this.sounds[UnityEngine.Random.Range(0, this.sounds.Count)];
+		base.audio.clip = this.sounds[Random.Range(0, this.sounds.Count)];
 		base.audio.Play();
 	}
 	private void Update()
 	{
 		if (!base.audio.isPlaying)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Object.Destroy(base.gameObject);
 		}
 	}
 }
