@@ -43,10 +43,8 @@ public class AStarAgent : MonoBehaviour {
         // This will add to the open nodes only the the first node that becomes a reference.
 		// The 0 index is obviously the first element of the List. Integers are indices to the lists.
 		openNodes.Add(0);
-		fscore.Add(0,0);
-        // Here gscore holds cost plus straight distance to the objective and is what the open list
-        // is ranked by, while fscore holds only the travelled cost.
-        gscore.Add(0, fscore[0] + Vector3.Distance(transform.position, objective.transform.position));
+		gscore.Add(0,0);
+        fscore.Add(0, gscore[0] + Vector3.Distance(transform.position, objective.transform.position));
 
 		// The creature itself is the start of the path.
 		path.Add(0,-1);
@@ -54,7 +52,7 @@ public class AStarAgent : MonoBehaviour {
 		while(openNodes.Count>0)
 		{
             // Have to look for the lowest f-value
-            int currentNode = LowestScoreOpenNode(openNodes, gscore);
+            int currentNode = LowestScoreOpenNode(openNodes, fscore);
 			
 			// If we arrive at the objective, we found our path... or not.
 			if(currentNode==waypoints.Count-1)
@@ -75,14 +73,14 @@ public class AStarAgent : MonoBehaviour {
             {
                 // The travelled cost so far plus one straight hop. For example, a cost of 4 plus a
                 // 3 unit hop gives 7.
-                double tentativegscore = fscore[currentNode] + Vector3.Distance(neighbour.transform.position, waypoints[currentNode].transform.position);
+                double tentativegscore = gscore[currentNode] + Vector3.Distance(neighbour.transform.position, waypoints[currentNode].transform.position);
                 // IndexOf returns the first match, so a waypoint listed twice always resolves to
                 // its first index.
                 int index=waypoints.IndexOf(neighbour);
 
                 // Is it is in the closed nodes and
                 // Its score is greater or equals than the one recoded within?
-                if (closedNodes.Contains(index) && fscore.ContainsKey(index) && tentativegscore >= fscore[index])
+                if (closedNodes.Contains(index) && gscore.ContainsKey(index) && tentativegscore >= gscore[index])
                 {
                     continue;
                 }
@@ -97,7 +95,7 @@ public class AStarAgent : MonoBehaviour {
                 // improving a route to it, but not to reach the objective.
                 // We don't care if the creature can't go to it.
                 // Sometimes it'd be maybe better for him, but we won't worry about it.
-                else if (!openNodes.Contains(index) || (fscore.ContainsKey(index) && tentativegscore < fscore[index]))
+                else if (!openNodes.Contains(index) || (gscore.ContainsKey(index) && tentativegscore < gscore[index]))
                 {
                     // The start node is already in path, so this branch only overwrites it if the
                     // start is reached again.
@@ -109,11 +107,11 @@ public class AStarAgent : MonoBehaviour {
                     {
                         path[index] = currentNode;
                     }
-                    fscore[index] = tentativegscore;
+                    gscore[index] = tentativegscore;
 
                     // Keeps the ranking score in step with the new cost, so the next
                     // LowestScoreOpenNode call sees it.
-                    gscore[index] = fscore[index] + Vector3.Distance(neighbour.transform.position, objective.transform.position);
+                    fscore[index] = gscore[index] + Vector3.Distance(neighbour.transform.position, objective.transform.position);
                     if(!openNodes.Contains(index))
                     {
                         openNodes.Add(index);
