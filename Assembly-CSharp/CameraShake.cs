@@ -6,7 +6,7 @@ using UnityEngine;
 public class CameraShake : MonoBehaviour
 {
     float _chaseShakeInt;
-    bool _insaneChakeActive = false;
+    bool _insaneShakeActive = false;
     float _speed;
     bool _chaseEffectActive = false;
     bool _shakeLeft;
@@ -16,7 +16,7 @@ public class CameraShake : MonoBehaviour
 
     void FixedUpdate()
     {
-        if(_insaneChakeActive)
+        if(_insaneShakeActive)
         {
             // Flipping the sign every fixed step makes the camera jitter back and forth at the
             // same amplitude.
@@ -81,7 +81,7 @@ public class CameraShake : MonoBehaviour
     public void InsaneShake(float intensity)
     {
         DebugManager.Instance.EffectsDebug("Starting insane shake effect");
-        _insaneChakeActive = true;
+        _insaneShakeActive = true;
         insaneShakeVar = intensity;
     }
 
@@ -94,6 +94,6 @@ public class CameraShake : MonoBehaviour
     public void StopInsaneShakeEffect()
     {
         insaneShakeVar = 0.0f;
-        _insaneChakeActive = false;
+        _insaneShakeActive = false;
     }
 }

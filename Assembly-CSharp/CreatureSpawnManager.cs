@@ -278,7 +278,7 @@ public class CreatureSpawnManager : MonoBehaviour
 		
 		newCreature.SetActive(true);
 		
-		AIMecanim _mecaNav = newCreature.GetComponent<AIMecanim>();
+		AIMecanim aim = newCreature.GetComponent<AIMecanim>();
 		
 		DebugManager.Instance.CreatureDebug("Setting new waypoint for patroling creature");
 		
@@ -286,20 +286,20 @@ public class CreatureSpawnManager : MonoBehaviour
 		// cleared first.
 		MapManager.Instance.CleanCreatureFromBlocks();
 		
-		_mecaNav.patrolWaypoint = _mecaNav.gameObject.GetComponent<AStarAgent>().GetRandomNearWaypoint(transform, false);
+		aim.patrolWaypoint = aim.gameObject.GetComponent<AStarAgent>().GetRandomNearWaypoint(transform, false);
 
-		if(_mecaNav.patrolWaypoint == null)
+		if(aim.patrolWaypoint == null)
 		{
 			DebugManager.Instance.CreatureDebugError("\tEntering patrol mode but couldn't find any nearby waypoint, despawning creature",chosenWaypoint);
-			_mecaNav.DespawnCreature();
+			aim.DespawnCreature();
 			return;
 		}
 			
 		// The block owning the patrol waypoint records the creature, so its own trigger knows one
 		// is present.
-		_mecaNav.patrolWaypoint.parent.FindChild("Trigger").GetComponent<CreatureSpawnManager>().spawnedCreature = newCreature;
+		aim.patrolWaypoint.parent.FindChild("Trigger").GetComponent<CreatureSpawnManager>().spawnedCreature = newCreature;
 		
-		_mecaNav.StartPatrol();
+		aim.StartPatrol();
 		newCreature.name = "CreaturePatroling";
 		
 		DebugManager.Instance.CreatureSpawnDebug("\tSpawned creature on patrol from creature spawn manager");

@@ -872,7 +872,7 @@ public class MapManager : MonoBehaviour
     {
         var spawnedBlocks = new List<GameObject>(GameObject.FindGameObjectsWithTag("MapBlock"));
         var listOfAnchors = new List<Transform>();
-        var listOfBlocked = new List<GameObject>();
+        var reachableAnchors = new List<GameObject>();
 
         // Foreach block on the map with available slots, add the slots to the listOfAnchors
         foreach (var list in from t in spawnedBlocks where t.name != "deadEnd" && t.name != "exitRoom" select t.transform.FindChild("Trigger").GetComponent<TriggerManager>().blockAnchores)
@@ -891,11 +891,11 @@ public class MapManager : MonoBehaviour
             if (pathfinding.CustomAPath(player))
             {
                 pathfinding.GetFullPath();
-                listOfBlocked.Add(anchor.gameObject);
+                reachableAnchors.Add(anchor.gameObject);
             }
             Destroy(obstacle);
         }
-        return listOfBlocked;
+        return reachableAnchors;
     }
 
     public void CleanCreatureFromBlocks()
