@@ -220,8 +220,7 @@ public class AudioManager : MonoBehaviour
 		// dropped.
 		if(Time.time < cs.NextScreamTimer) return;
 		
-		List<SoundV> tmpScreams = cs.ScreamSounds;
-		SoundV sv = tmpScreams[Random.Range(0,tmpScreams.Count)];
+		SoundV sv = cs.ScreamSounds[Random.Range(0,cs.ScreamSounds.Count)];
 		
 		_creatureSound.position = soundPos;
 		_creatureSound.audio.clip = sv.Clip;
@@ -320,7 +319,7 @@ public class AudioManager : MonoBehaviour
 		
 		if(newAmbient!=null)
 		{
-			newAmbient.transform.parent = _insanityParentTransform.transform;
+			newAmbient.transform.parent = _insanityParentTransform;
 			// New layers start silent and stopped; the InsanitySound component takes them up to
 			// MaxVolume over FadeTime.
 			newAmbientAS.volume = 0;

@@ -65,7 +65,7 @@ public class BlindFold : MonoBehaviour
 			
 
 			// Draw drawing texture
-			Graphics.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), brightnessTexture as Texture, brightnessMaterial);
+			Graphics.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), brightnessTexture, brightnessMaterial);
 			
 		}
 		

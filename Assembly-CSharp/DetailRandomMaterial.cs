@@ -9,7 +9,7 @@ public class DetailRandomMaterial : MonoBehaviour
         // If the chosen chalk name matches no material in the list, FindMaterial destroys this
         // object. The renderer then gets a null material for the rest of this frame.
         Material[] randomMat = new Material[1]{FindMaterial(DetailManager.Instance.GetRandomChalkDetail(false))};
-        ((Transform)transform).renderer.materials = randomMat;
+        transform.renderer.materials = randomMat;
     }
 
     Material FindMaterial(string name)

@@ -29,13 +29,12 @@ public class EventTrigger : MonoBehaviour
                 case "steam":
                     if(Random.Range(1, 101) <= EventManager.Instance.PipeSteamProbability * 100.0f && EventManager.Instance.GetPipeSteam(false))
                     {
-                        GameObject steamPref = particleSteam;
                         // Instantiating at the origin and then copying the prefab's local pose
                         // places the effect relative to the block.
-                        GameObject particle = Instantiate(steamPref, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject particle = Instantiate(particleSteam, Vector3.zero, Quaternion.identity) as GameObject;
                         particle.transform.parent = transform.parent;
-                        particle.transform.localPosition = steamPref.transform.localPosition;
-                        particle.transform.localRotation = steamPref.transform.localRotation;
+                        particle.transform.localPosition = particleSteam.transform.localPosition;
+                        particle.transform.localRotation = particleSteam.transform.localRotation;
                         
                         // Play the gas sound
                         AudioManager.Instance.PlayAirBlast();
@@ -51,11 +50,10 @@ public class EventTrigger : MonoBehaviour
                 case "water":
                     if(Random.Range(1, 101) <= EventManager.Instance.PipeWaterProbability * 100.0f && EventManager.Instance.GetPipeWater(false))
                     {
-                        GameObject waterPref = particleWaterSplash;
-                        GameObject particle = Instantiate(waterPref, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject particle = Instantiate(particleWaterSplash, Vector3.zero, Quaternion.identity) as GameObject;
                         particle.transform.parent = transform.parent;
-                        particle.transform.localPosition = waterPref.transform.localPosition;
-                        particle.transform.localRotation = waterPref.transform.localRotation;
+                        particle.transform.localPosition = particleWaterSplash.transform.localPosition;
+                        particle.transform.localRotation = particleWaterSplash.transform.localRotation;
                         
                         // Play the water sound
                         AudioManager.Instance.PlayWaterPipe();
