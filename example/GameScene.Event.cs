@@ -40,7 +40,7 @@ public static partial class Scenes
 				if (name == "gate") detail.AddComponent<GateDetail>();
 				details.envDetailList.Add(new DetailManager.Detail { detailObject = detail, spawnDelay = 4 });
 			}
-			// Two papers a sanity level; issue 6 makes them pickable.
+			// Two papers a sanity level; the objectives make them pickable.
 			var levels = new[] { SanityManager.SanityLevel.Sane, SanityManager.SanityLevel.Scared, SanityManager.SanityLevel.Terrified, SanityManager.SanityLevel.Insane };
 			for (int i = 0; i < 8; i++)
 			{

@@ -1,4 +1,4 @@
-// The first screens of issue 2: splash, first-run options, main menu, death and end screens, the game's start.
+// The first screens: splash, first-run options, main menu, death and end screens, the game's start.
 using System;
 using System.Linq;
 using UnityEngine;
