@@ -383,7 +383,7 @@ public class MapManager : MonoBehaviour
                     DebugManager.Instance.BlockSpawnDebug("Spawning new block");
 
                     // Options
-                    List<string> listOfNames = new List<GameObject>(normalBlocks).ConvertAll(x => x.name);
+                    List<string> listOfNames = normalBlocks.ConvertAll(x => x.name);
 
                     // Understanding the anchor that called for this and verify if it is the direct child of a straight tunel
                     if (spawnAnchor.parent.parent.gameObject.name == "straightTunnel")
